@@ -35,6 +35,10 @@ public class DataManager {
     private static int nMCLWLastKay = 1;
     private static InsterAdConfig insterAdConfig;
 
+    public const int _RainbowBallLevel = Constant.RAINBOWBALL_LEVEL;
+    public const int _BombBallLevel = Constant.BOMBBALL_LEVEL;
+    public const int _RadiuShinkLevel = 5;//从此关卡起球的半径层级逐关缩小
+
     /// <summary>
     /// The first call builds the instance, which loads the errorData table.
     /// </summary>

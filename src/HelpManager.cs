@@ -220,7 +220,8 @@ public class HelpManager : MonoBehaviour {
         HelpStep5, // 点线解
         HelpStep6, // 机关
         HelpStep7, // 算分,
-        HelpOver
+        HelpOver,
+        ShowSecondMap = HelpStep2 // 第二张地图（圣诞树）
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using LFramework;
 using UnityEngine;
 using UnityEngine.UI;
 using static GameCtrl;

@@ -1,5 +1,3 @@
-using ExcelConfig;
-using Proyecto26;
 using System;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,0 +1,5 @@
+public interface IOnClickCashItem
+{
+    void OnClickNormalCashItem(CashItemInfo info);
+    void OnClickClockInCashItem(CashItemInfo info);
+}

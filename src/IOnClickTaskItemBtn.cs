@@ -1,0 +1,5 @@
+public interface IOnClickTaskItemBtn
+{
+    void ToRun(JSONObject taskInfo);
+    void ToReceive(JSONObject taskInfo);
+}

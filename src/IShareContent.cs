@@ -1,0 +1,4 @@
+public interface IShareContent
+{
+    void SetInfo(string avatarUrl, string shareUrl);
+}

@@ -1,0 +1,4 @@
+public interface IShareListener
+{
+    void OnShare();
+}

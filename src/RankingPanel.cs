@@ -1,0 +1,6 @@
+/// <summary>
+/// A ranking list panel; TaskPanel already holds everything it needs.
+/// </summary>
+public class RankingPanel : TaskPanel
+{
+}
