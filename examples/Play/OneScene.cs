@@ -27,6 +27,13 @@ public static class OneScene
         }
         ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
+        HelpManager help = ui2.Find("HelpManager").GetComponent<HelpManager>();
+        help.helpInfoGroup.SetActive(false);
+        foreach (HelpInfoPanel panel in help.helpInfoPanelArray)
+        {
+            panel.transform.SetParent(help.helpInfoGroup.transform, false);
+            panel.gameObject.SetActive(false);
+        }
 
         GameObject root = new GameObject("GameMain");
         root.AddComponent<GameCtrl>();

@@ -35,11 +35,12 @@ public static class Game
         }
     }
 
-    // A returning player (tutorial over) unless firstRun; runs the given seconds after the scene loads.
-    public static GameMain Start(bool firstRun = false, float seconds = 5)
+    // A returning player (tutorial over) unless firstRun; setUp runs on the clean state before the scene loads.
+    public static GameMain Start(bool firstRun = false, float seconds = 5, Action setUp = null)
     {
         UnityHost.Reset();
         ResetStatics();
+        setUp?.Invoke();
         if (!firstRun) PlayerPrefs.SetInt("helpStepNum", (int)HelpManager.HelpState.HelpOver);
         UnityHost.LoadScene("OneScene");
         UnityHost.Run(seconds);

@@ -1,3 +1,5 @@
+using com.evvotro.brigde;
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -10,10 +12,40 @@ public class StartTests
         Assert.False(GameCtrl.GetInstance().loadingUI.activeSelf);
         Assert.Contains("UICanvas/menu/topGroup/topGameInfo/coinBar/coinText: 0", screen);
         Assert.Contains("历史最高1关", screen);
+        Assert.Contains("今日存钱罐:0", screen);
         Assert.Contains("UICanvas/bombBallBtn/propNumText: x1", screen);
         Assert.Equal(GameMain.GameState.START, main.GAME_STATE);
         Assert.NotNull(main.ReadyBall);
-        Assert.True(Game.Requests("game/base/heart") >= 1);
-        Assert.Empty(UnityEngine.UnityHost.Errors);
+        Assert.Empty(UnityHost.Errors);
+
+        // The heartbeat first fetches its index, then beats every heart_duration seconds.
+        int hearts = Game.Requests("game/base/heart");
+        Assert.Equal(-1, new JSONObject(UnityBridge.Calls.Find(c => c.Route == "game/base/heart").Args)["params_data"]["index"].ToInt());
+        UnityHost.Run(main.heartDuration + 1);
+        Assert.Equal(hearts + 1, Game.Requests("game/base/heart"));
+    }
+
+    [Fact]
+    public void FirstRunOpensTheTutorialWithoutAReadyBall()
+    {
+        GameMain main = Game.Start(firstRun: true);
+        Assert.True(GameCtrl.GetInstance().howToPlay2UI.activeSelf);
+        Assert.Null(main.ReadyBall);
+        Assert.Equal(0, Game.Requests("game/base/heart"));
+    }
+
+    [Fact]
+    public void ConfigErrorKeepsTheLoadingScreenAndGameInfoErrorRetries()
+    {
+        Game.Start(setUp: () => UnityBridge.FailNext("client/conf"));
+        Assert.True(GameCtrl.GetInstance().loadingUI.activeSelf);
+        Assert.Equal(0, Game.Requests("game/info"));
+
+        Game.Start(seconds: 1, setUp: () => UnityBridge.FailNext("game/info"));
+        Assert.Equal(1, Game.Requests("game/info"));
+        Assert.True(GameCtrl.GetInstance().loadingUI.activeSelf);
+        UnityHost.Run(6);
+        Assert.Equal(2, Game.Requests("game/info"));
+        Assert.False(GameCtrl.GetInstance().loadingUI.activeSelf);
     }
 }
