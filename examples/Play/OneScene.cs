@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 // The host's part of the scene "OneScene": the objects the game's code implies, laid out as the scene would
 // have them. Everything else is supplied blank by the Unity stand-in when the code first looks it up.
@@ -26,6 +27,21 @@ public static class OneScene
             ui2.Find(panel).gameObject.SetActive(false);
         }
         ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
+        RankingGoldRecordUI gr = ui2.Find("RankingGoldRecordUI").gameObject.AddComponent<RankingGoldRecordUI>();
+        gr.objTimeRecordListSV.transform.SetParent(gr.timeGamePanel.transform, false);
+        gr.objTimeRecordList.transform.SetParent(gr.objTimeRecordListSV.transform, false);
+        gr.objAdvanceRecordListSV.transform.SetParent(gr.advanceListPanel.transform, false);
+        gr.objAdvanceRecordList.transform.SetParent(gr.objAdvanceRecordListSV.transform, false);
+        RankingListUI rl = ui2.Find("RankingListUI").GetComponent<RankingListUI>();
+        rl.rankingListItemPrf.AddComponent<RankingListItem>();
+        rl.simpleRankingListItemPrf.AddComponent<SimpleRankingListItem>();
+        foreach (RankingPanel p in new[] { rl.timeGameMyPanel, rl.timeGameBestPanel, rl.advanceListMyPanel, rl.advanceListBestPanel })
+        {
+            p.transform.SetParent((p.name.StartsWith("time") ? rl.timeGameGroup : rl.advanceListGroup).transform, false);
+            Transform sv = p.transform.Find("scrollView");
+            sv.gameObject.AddComponent<RankingPanelScrollView>();
+            sv.gameObject.AddComponent<ScrollRect>().content.gameObject.AddComponent<VerticalLayoutGroup>();
+        }
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
 
         GameObject root = new GameObject("GameMain");
