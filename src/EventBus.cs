@@ -22,9 +22,9 @@ public class EventBus
     public void Emit(string eventName, object eventData = null) {
         if (_dic.ContainsKey(eventName))
         {
-            // ForEach iterates the live list, so a listener that adds or removes a listener for
-            // the same event while it is being emitted makes List.ForEach throw.
-            _dic[eventName].ForEach((Action<object> x) => {
+            // ForEach iterates a copy, so a listener may add or remove a listener for the same
+            // event (a panel closing itself) while it is being emitted.
+            new List<Action<object>>(_dic[eventName]).ForEach((Action<object> x) => {
                 if(x != null) 
                     x(eventData);
             });

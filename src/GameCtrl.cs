@@ -16,7 +16,7 @@ public class GameCtrl : MonoBehaviour
     public GameObject successUI, simpleSuccessUI, failUI, simpleFailUI;
     public GameObject luckyTurntableUI, errorInfoUI, receiveCompleteUI, buyPropUI, inviteUI, inviteRecordUI, inviteHelpUI, shareUI,
         howToPlayUI, howToPlay2UI, receiveUI, userAgreementUI, privacyPolicyUI, protectionGuidelinesUI, restartUI, poolGoldUI, caskUI, goldRecordUI, withdrawalsRecordUI,
-        myInfoUI, taskUI, rankingListUI, taskSpecialInCompleteUI, readyUI, gameOverUI, quitUI, withdrawUI,
+        myInfoUI, taskUI, rankingListUI, taskSpecialUI, taskSpecialInCompleteUI, readyUI, gameOverUI, quitUI, withdrawUI,
         rankingGoldRecordUI, flyBoxUI, redEnvelopeUI, signoutUI, accountCancellationUI, guideMask;
     public GameObject toastUIPrf;
     public GameObject toastBannerUIPrf;
@@ -764,12 +764,13 @@ public class GameCtrl : MonoBehaviour
     }
     public void OpenTaskSpecialUI(JSONObject jo)
     {
-        caskUI.gameObject.SetActive(true);
+        taskSpecialUI.GetComponent<TaskSpecialUI>().Init(jo);
+        taskSpecialUI.gameObject.SetActive(true);
         GameMain.GetInstance().PauseAllBallMove();
     }
     public void CloseTaskSpecialUI()
     {
-        caskUI.gameObject.SetActive(false);
+        taskSpecialUI.gameObject.SetActive(false);
         GameMain.GetInstance().PlayAllBallMove();
     }
     public void OpenRankingListUI(bool isOpenHowToPlay = true)

@@ -73,6 +73,8 @@ public class SentManager : MonoBehaviour
         // by name from the native side.
         this.name = "SentManager";
         heartIndex = -1;
+        _strNativeTaskSuccessHandlerKey = AddMessageHandler(res => EventBus.GetInstance().Emit(EventDef.NATIVE_TASK_SUCCESS, res),
+            err => EventBus.GetInstance().Emit(EventDef.NATIVE_TASK_FAIL, err), false);
     }
     public void CheckStartSendHeart() 
     {
@@ -380,9 +382,8 @@ public class SentManager : MonoBehaviour
         data.AddField("pos", pos);
         JSONObject dataJo = new JSONObject();
         dataJo.AddField("action_name", "requestInstallPersmission");
-        // Sends _strNativeTaskSuccessHandlerKey, which is never assigned here. No handler is
-        // registered for it either, so any reply keyed to it reaches the throw in
-        // OnMessageReceive.
+        // Sends _strNativeTaskSuccessHandlerKey, the lasting handler Init registers, so a reply
+        // keyed to it is emitted as NATIVE_TASK_SUCCESS or NATIVE_TASK_FAIL.
         dataJo.AddField("handler", _strNativeTaskSuccessHandlerKey);
         dataJo.AddField("params_data", data);
         new AndroidJavaClass("com.evvotro.brigde.UnityBridge").CallStatic("postMessage", dataJo.ToString());

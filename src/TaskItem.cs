@@ -154,8 +154,9 @@ public class TaskItem : MonoBehaviour
 
     private void OnClickedReceive()
     {
-        // MenuStatus 1 tags this as a day task claim so the matching list is refetched.
-        _itemData.SetField("MenuStatus",1);
+        // MenuStatus 0 tags a row of the day panel as a day task claim, 1 a level task claim, so the
+        // matching list is refetched.
+        _itemData.SetField("MenuStatus", transform.parent == TaskUI.GetInstance().dayTaskPanel.listContent.transform ? 0 : 1);
         _clickHandler?.ToReceive(_itemData);
     }
 }

@@ -53,6 +53,7 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
 
     private void OnClickDayTaskBtn()
     {
+        LoadTaskData(MenuStatus.DAY_TASK);
         MENU_STATUS = MenuStatus.DAY_TASK;
         ShowPanel();
     }
@@ -65,8 +66,8 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
 
     public void OnClickMedalTaskBtn()
     {
-        // Medal data is fetched when the tab is opened. Day and level tabs show whatever data is
-        // already loaded.
+        // Medal and day data are fetched when the tab is opened. The level tab shows whatever data
+        // is already loaded.
         LoadTaskData(MenuStatus.MEDAL_TASK);
         MENU_STATUS = MenuStatus.MEDAL_TASK;
         ShowPanel();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 // The host's part of the scene "OneScene": the objects the game's code implies, laid out as the scene would
 // have them. Everything else is supplied blank by the Unity stand-in when the code first looks it up.
@@ -26,10 +27,25 @@ public static class OneScene
             ui2.Find(panel).gameObject.SetActive(false);
         }
         ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
+        TaskUI task = ui2.Find("TaskUI").GetComponent<TaskUI>();
+        task.prefabTaskItem.AddComponent<TaskItem>();
+        task.prefabMedalTaskGroupItem.AddComponent<MedalTaskGroupItem>().titleText.transform.SetAsLastSibling();
+        foreach (TaskPanel p in new[] { task.dayTaskPanel, task.levelTaskPanel, task.medalTaskPanel })
+        {
+            p.transform.Find("content").gameObject.AddComponent<VerticalLayoutGroup>();
+        }
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
+        Transform medals = GameObject.Find("UICanvas").transform.Find("menu/topGroup/topGameInfo/medalGroup");
+        for (int i = 0; i < 5; i++)
+        {
+            medals.Find("medal" + i).gameObject.SetActive(false);
+        }
 
         GameObject root = new GameObject("GameMain");
-        root.AddComponent<GameCtrl>();
+        GameCtrl ctrl = root.AddComponent<GameCtrl>();
+        ctrl.taskSpecialUI.SetActive(false);
+        ctrl.taskSpecialInCompleteUI.SetActive(false);
+        ctrl.taskSpecialInCompleteUI.GetComponent<TaskSpecialInCompleteUI>().closeBtn.onClick.AddListener(ctrl.CloseTaskSpecialInCompleteUI);
         GameMain main = root.AddComponent<GameMain>();
         root.AddComponent<EffectsManager>();
         root.AddComponent<TimeModeGame>();

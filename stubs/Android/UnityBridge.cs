@@ -23,7 +23,7 @@ namespace com.evvotro.brigde
         public static readonly List<string> SavedImages = new List<string>();
         public static string CopiedText;
         public static bool IsLoggedIn;
-        public static bool AdCompletes = true;
+        public static bool AdCompletes = true, ActiveAppAdPermission = true;
         static readonly Dictionary<string, string> failNext = new Dictionary<string, string>();
         static readonly List<(int frame, string json)> replies = new List<(int, string)>();
         static int frame;
@@ -35,7 +35,7 @@ namespace com.evvotro.brigde
             UnityHost.Resetting += Clear;
         }
 
-        /// <summary>The next postMessage of this route or action answers {"handler":h,"error":msg} once.</summary>
+        /// <summary>The next postMessage of this route or action (or taskJump) answers {"handler":h,"error":msg} once.</summary>
         public static void FailNext(string routeOrAction, string msg = "网络错误") => failNext[routeOrAction] = msg;
 
         public static object CallStatic(string method, object[] args)
@@ -49,8 +49,18 @@ namespace com.evvotro.brigde
             switch (method)
             {
                 case "isLogin": return IsLoggedIn;
-                case "isAdPermission":
-                case "isActiveAppAdPermission": return true;
+                case "isAdPermission": return true;
+                case "isActiveAppAdPermission": return ActiveAppAdPermission;
+                case "requestActivePersmission":
+                    ActiveAppAdPermission = true;
+                    return null;
+                case "taskJump":
+                    // the user did the task unless FailNext("taskJump", reason) says why not
+                    var t = JsonNode.Parse((string)args[0]);
+                    Reply(failNext.Remove("taskJump", out string why)
+                        ? new JsonObject { ["handler"] = Str(t["handler"]), ["error"] = why }
+                        : new JsonObject { ["handler"] = Str(t["handler"]), ["data"] = new JsonObject { ["task_type"] = Str(t["action"]), ["pos"] = Str(t["pos"]) } });
+                    return null;
                 case "getUID": return GameServer.Player.Uid.ToString();
                 case "getUserToken": return "token" + GameServer.Player.Uid;
                 case "isRedConfig": return "0";
@@ -141,6 +151,7 @@ namespace com.evvotro.brigde
             CopiedText = null;
             IsLoggedIn = false;
             AdCompletes = true;
+            ActiveAppAdPermission = true;
             failNext.Clear();
             replies.Clear();
             frame = 0;

@@ -12,6 +12,7 @@ namespace Server
         {
             [3] = 100, [5] = 200, [10] = 300, [15] = 500, [20] = 800, [30] = 1000, [50] = 2000,
         };
+        public static readonly Dictionary<int, int> DayTaskDefs = new Dictionary<int, int> { [2] = 50, [4] = 100, [6] = 200 };
         public static readonly (string key, string title, int[] need)[] MedalDefs =
         {
             ("merge2", "二连合成", new[] { 10, 50, 200, 500 }), ("merge3", "三连合成", new[] { 5, 20, 100, 300 }),
@@ -29,6 +30,16 @@ namespace Server
             ["items"] = new JsonArray(StageTaskDefs.Select(kv => (JsonNode)new JsonObject
             {
                 ["stage"] = kv.Key, ["reward"] = kv.Value, ["status"] = StageTaskStatus(kv.Key),
+            }).ToArray()),
+        };
+
+        static int DayTaskStatus(int st) => Player.DayTasksClaimed.Contains(st) ? 2 : Player.Stage >= st ? 1 : 0;
+
+        static JsonObject DayTasks() => new JsonObject
+        {
+            ["items"] = new JsonArray(DayTaskDefs.Select(kv => (JsonNode)new JsonObject
+            {
+                ["stage"] = kv.Key, ["myCount"] = Player.Stage, ["reward"] = kv.Value, ["status"] = DayTaskStatus(kv.Key),
             }).ToArray()),
         };
 

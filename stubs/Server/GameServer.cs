@@ -223,6 +223,18 @@ namespace Server
                     Gain(StageTaskDefs[st], "任务奖励");
                     return new JsonObject { ["reward"] = StageTaskDefs[st], ["stage_task_info"] = StageTasks() };
                 }
+                case "game/day/task/info": return DayTasks();
+                case "game/day/task/reward":
+                {
+                    // the request names no task: every day task that is done is claimed at once
+                    var done = DayTaskDefs.Keys.Where(s => DayTaskStatus(s) == 1).ToList();
+                    Check(done.Count > 0, "任务未完成或已领取");
+                    p.DayTasksClaimed.UnionWith(done);
+                    Gain(done.Sum(s => DayTaskDefs[s]), "每日任务奖励");
+                    var info = DayTasks();
+                    info["reward"] = done.Sum(s => DayTaskDefs[s]);
+                    return info;
+                }
                 case "game/medal/task/info": return MedalTasks();
                 case "game/medal/task/reward":
                 {
@@ -292,6 +304,7 @@ namespace Server
                 ["badges"] = new JsonArray(
                     new JsonObject { ["pos"] = "wheel", ["has_badge"] = WheelLeft() == 0 },
                     new JsonObject { ["pos"] = "task", ["has_badge"] = StageTaskDefs.Keys.Any(s => StageTaskStatus(s) == 1)
+                        || DayTaskDefs.Keys.Any(s => DayTaskStatus(s) == 1)
                         || MedalDefs.Any(d => Enumerable.Range(1, 4).Any(l => MedalStatus(d.key, l) == 1)) }),
                 ["medals"] = MyMedals(), ["fly_box_left_time"] = -1, ["base_balls"] = p.Balls.DeepClone(),
             };
@@ -359,6 +372,7 @@ namespace Server
             p.RedTimes = new[] { 3, 3 };
             p.PraiseLeft = 5;
             p.Praised.Clear();
+            p.DayTasksClaimed.Clear();
             if (p.SignAd < RequiredAd) p.Signed = 0;
             p.SignAd = p.AdCount = 0;
             p.FlyBoxTimes = 5;

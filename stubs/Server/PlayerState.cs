@@ -25,7 +25,7 @@ namespace Server
         public int HeartIndex;
         public JsonArray Balls = new JsonArray();
         public int PendingReward, AdClaimsLeft = 10, ReviveLeft = 3;
-        public HashSet<int> StageTasksClaimed = new HashSet<int>();
+        public HashSet<int> StageTasksClaimed = new HashSet<int>(), DayTasksClaimed = new HashSet<int>();
         public Dictionary<string, int> MedalCounts = new Dictionary<string, int>();
         public Dictionary<string, int> MedalClaimed = new Dictionary<string, int>();
         public int WheelTimes = 5;
