@@ -50,9 +50,24 @@ public static class OneScene
             panel.transform.SetParent(help.helpInfoGroup.transform, false);
             panel.gameObject.SetActive(false);
         }
+        TaskUI task = ui2.Find("TaskUI").GetComponent<TaskUI>();
+        task.prefabTaskItem.AddComponent<TaskItem>();
+        task.prefabMedalTaskGroupItem.AddComponent<MedalTaskGroupItem>().titleText.transform.SetAsLastSibling();
+        foreach (TaskPanel p in new[] { task.dayTaskPanel, task.levelTaskPanel, task.medalTaskPanel })
+        {
+            p.transform.Find("content").gameObject.AddComponent<VerticalLayoutGroup>();
+        }
+        Transform medals = GameObject.Find("UICanvas").transform.Find("menu/topGroup/topGameInfo/medalGroup");
+        for (int i = 0; i < 5; i++)
+        {
+            medals.Find("medal" + i).gameObject.SetActive(false);
+        }
 
         GameObject root = new GameObject("GameMain");
-        root.AddComponent<GameCtrl>();
+        GameCtrl ctrl = root.AddComponent<GameCtrl>();
+        ctrl.taskSpecialUI.SetActive(false);
+        ctrl.taskSpecialInCompleteUI.SetActive(false);
+        ctrl.taskSpecialInCompleteUI.GetComponent<TaskSpecialInCompleteUI>().closeBtn.onClick.AddListener(ctrl.CloseTaskSpecialInCompleteUI);
         GameMain main = root.AddComponent<GameMain>();
         root.AddComponent<EffectsManager>();
         root.AddComponent<TimeModeGame>();
