@@ -26,6 +26,8 @@ public static class OneScene
             ui2.Find(panel).gameObject.SetActive(false);
         }
         ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
+        ui2.Find("QuitUI").gameObject.AddComponent<QuitUI>();
+        ui2.Find("ReadyUI/dlg").gameObject.AddComponent<DialogEnterAnim>();
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
 
         GameObject root = new GameObject("GameMain");
