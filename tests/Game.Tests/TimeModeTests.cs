@@ -50,7 +50,7 @@ public class TimeModeTests
         Assert.True(score > 0);
         Assert.Equal(0, Game.Requests("game/race/finish"));
 
-        string end = Game.Do("wait 50", "screen");
+        string end = Game.Do("wait 52", "screen");
         Assert.Equal(1, Game.Requests("game/race/finish"));
         Assert.Equal(score, (int)Sent("game/race/finish")["score"]);
         Assert.Contains("UI2Canvas/ScoreStatisticsUI/topScoreText: 今日最高得分：" + score + "分", end);
