@@ -42,6 +42,8 @@ public static class OneScene
             sv.gameObject.AddComponent<RankingPanelScrollView>();
             sv.gameObject.AddComponent<ScrollRect>().content.gameObject.AddComponent<VerticalLayoutGroup>();
         }
+        ui2.Find("QuitUI").gameObject.AddComponent<QuitUI>();
+        ui2.Find("ReadyUI/dlg").gameObject.AddComponent<DialogEnterAnim>();
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
         HelpManager help = ui2.Find("HelpManager").GetComponent<HelpManager>();
         help.helpInfoGroup.SetActive(false);
