@@ -25,7 +25,21 @@ public static class OneScene
         {
             ui2.Find(panel).gameObject.SetActive(false);
         }
-        ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
+        // The withdraw panel holds both contents CashUI names, active, with their pads and tiles; the record panels' lists take drags.
+        CashUI cash = ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
+        ContentCashLow low = cash.objCashLow.AddComponent<ContentCashLow>();
+        low.objUserInfoPad.AddComponent<PadUserInfo>();
+        Items<NormalCashItemLow>(low.objCashPad.AddComponent<PadCashLow>().objNormalCashList, 3);
+        ContentCashHigh high = cash.objCashHigh.AddComponent<ContentCashHigh>();
+        high.objUserInfoPad.AddComponent<PadUserInfo>();
+        high.objClockInPad.AddComponent<PadClockIn>();
+        PadCashHigh padHigh = high.objCashPad.AddComponent<PadCashHigh>();
+        Items<ClockInCashItem>(padHigh.objClockInCashList, 2);
+        Items<NormalCashItemHigh>(padHigh.objNormalCashList, 3);
+        ui2.Find("WithdrawalsRecordUI").gameObject.AddComponent<WithdrawalsRecordUI>().scrollRect.gameObject.AddComponent<WithdrawalsRecordPanelScrollView>();
+        ui2.Find("GoldRecordUI").gameObject.AddComponent<GoldRecordUI>().scrollRect.gameObject.AddComponent<GoldRecordPanelScrollView>();
+        // The login panel's reminder bubble holds the icon that it animates.
+        ui2.Find("WXLoadingUI").gameObject.AddComponent<WXLoadingUI>().redBubble.transform.Find("icon");
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
         HelpManager help = ui2.Find("HelpManager").GetComponent<HelpManager>();
         help.helpInfoGroup.SetActive(false);
@@ -65,6 +79,12 @@ public static class OneScene
         d.innerBoundary.transform.localPosition = new Vector3(0, -575, 0);
         inner.size = new Vector2(1000, 250);
         inner.isTrigger = true;
+    }
+
+    // The scene's fixed tiles of a cash list.
+    static void Items<T>(GameObject list, int n) where T : Component
+    {
+        for (int i = 0; i < n; i++) list.transform.Find("item" + i).gameObject.AddComponent<T>();
     }
 
     static void Wall(GameObject wall, float x, float y, float w, float h)

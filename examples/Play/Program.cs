@@ -32,6 +32,10 @@ public static class Program
                 bool tapped = go != null && EventSystem.Tap(go);
                 UnityHost.Step();
                 return tapped ? "tapped " + arg : "nothing to tap at " + arg;
+            case "drag":
+                EventSystem.EndDrag(Find(arg));
+                UnityHost.Step();
+                return "";
             case "touch":
             case "move":
                 string[] xy = arg.Split(' ');
