@@ -26,6 +26,11 @@ public static class OneScene
             ui2.Find(panel).gameObject.SetActive(false);
         }
         ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
+        TurntableUI wheel = ui2.Find("TurntableUI").gameObject.AddComponent<TurntableUI>();
+        for (int i = 0; i < 12; i++)
+        {
+            new GameObject("light" + i, typeof(TurntableLight)).transform.SetParent(wheel.objLightBar.transform);
+        }
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
 
         GameObject root = new GameObject("GameMain");
