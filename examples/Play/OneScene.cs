@@ -58,6 +58,11 @@ public static class OneScene
         ui2.Find("GoldRecordUI").gameObject.AddComponent<GoldRecordUI>().scrollRect.gameObject.AddComponent<GoldRecordPanelScrollView>();
         // The login panel's reminder bubble holds the icon that it animates.
         ui2.Find("WXLoadingUI").gameObject.AddComponent<WXLoadingUI>().redBubble.transform.Find("icon");
+        TurntableUI wheel = ui2.Find("TurntableUI").gameObject.AddComponent<TurntableUI>();
+        for (int i = 0; i < 12; i++)
+        {
+            new GameObject("light" + i, typeof(TurntableLight)).transform.SetParent(wheel.objLightBar.transform);
+        }
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
         HelpManager help = ui2.Find("HelpManager").GetComponent<HelpManager>();
         help.helpInfoGroup.SetActive(false);
