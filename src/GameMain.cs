@@ -812,6 +812,7 @@ public class GameMain : MonoBehaviour
 			else
 			{
 				tempB.Destroy();
+				i--;
 			}
 		}
 	}

@@ -29,6 +29,7 @@ public static class OneScene
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
         HelpManager help = ui2.Find("HelpManager").GetComponent<HelpManager>();
         help.helpInfoGroup.SetActive(false);
+        help.shieldBg.SetActive(false);
         foreach (HelpInfoPanel panel in help.helpInfoPanelArray)
         {
             panel.transform.SetParent(help.helpInfoGroup.transform, false);
