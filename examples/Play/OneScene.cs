@@ -87,6 +87,8 @@ public static class OneScene
 
         GameObject root = new GameObject("GameMain");
         GameCtrl ctrl = root.AddComponent<GameCtrl>();
+        // The toast prefab fades and closes itself.
+        ctrl.toastUIPrf.GetComponent<ToastUI>().toast = ctrl.toastUIPrf;
         ctrl.taskSpecialUI.SetActive(false);
         ctrl.taskSpecialInCompleteUI.SetActive(false);
         ctrl.taskSpecialInCompleteUI.GetComponent<TaskSpecialInCompleteUI>().closeBtn.onClick.AddListener(ctrl.CloseTaskSpecialInCompleteUI);
