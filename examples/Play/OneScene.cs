@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 // The host's part of the scene "OneScene": the objects the game's code implies, laid out as the scene would
 // have them. Everything else is supplied blank by the Unity stand-in when the code first looks it up.
@@ -26,6 +27,12 @@ public static class OneScene
             ui2.Find(panel).gameObject.SetActive(false);
         }
         ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
+        ui2.Find("RestartUI").gameObject.AddComponent<RestartUI>();
+        SettingUI setting = ui2.Find("SettingUI").GetComponent<SettingUI>();
+        foreach (Button b in new[] { setting.audioSettingBtn, setting.vibratorSettingBtn })
+        {
+            new GameObject("textImage").transform.SetParent(b.transform, false);
+        }
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
 
         GameObject root = new GameObject("GameMain");
@@ -41,12 +48,12 @@ public static class OneScene
     }
 
     // The table: centred on the desktop, 1000 x 1400, walls around it, the launcher at the bottom above the
-    // strip that pushes balls back up.
+    // strip that pushes balls back up. Desktop.InitCollider sizes both triggers from their rects (the strip
+    // rises from its pivot).
     static void LayOut(Desktop d)
     {
-        BoxCollider2D bg = d.desktopBg.AddComponent<BoxCollider2D>();
-        bg.size = new Vector2(1000, 1400);
-        bg.isTrigger = true;
+        d.desktopBg.AddComponent<BoxCollider2D>().isTrigger = true;
+        d.desktopBg.GetComponent<RectTransform>().sizeDelta = new Vector2(1000, 1400);
         d.desktopBg.tag = "desktopBg";
         d.launcher.transform.localPosition = new Vector3(0, -600, 0);
         d.readyBallP.transform.localPosition = new Vector3(0, -610, 0);
@@ -54,10 +61,9 @@ public static class OneScene
         Wall(d.wallGroup.wallBottom, 0, -725, 1100, 50);
         Wall(d.wallGroup.wallLeft, -525, 0, 50, 1500);
         Wall(d.wallGroup.wallRight, 525, 0, 50, 1500);
-        BoxCollider2D inner = d.innerBoundary.gameObject.AddComponent<BoxCollider2D>();
-        d.innerBoundary.transform.localPosition = new Vector3(0, -575, 0);
-        inner.size = new Vector2(1000, 250);
-        inner.isTrigger = true;
+        d.innerBoundary.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+        d.innerBoundary.transform.localPosition = new Vector3(0, -700, 0);
+        d.innerBoundary.GetComponent<RectTransform>().sizeDelta = new Vector2(1000, 250);
     }
 
     static void Wall(GameObject wall, float x, float y, float w, float h)
