@@ -81,9 +81,13 @@ namespace UnityEngine.EventSystems
                 foreach (var c in t.GetComponents<Component>())
                 {
                     if (c is Behaviour b && !b.enabled) continue;
-                    if (c is Button btn) { taker = true; if (btn.IsInteractable()) { btn.onClick.Invoke(); any = true; } }
-                    else if (c is Toggle tg) { taker = true; if (tg.IsInteractable()) { tg.isOn = !tg.isOn; any = true; } }
-                    else if (c is IPointerClickHandler h) { taker = true; h.OnPointerClick(data); any = true; }
+                    try
+                    {
+                        if (c is Button btn) { taker = true; if (btn.IsInteractable()) { any = true; btn.onClick.Invoke(); } }
+                        else if (c is Toggle tg) { taker = true; if (tg.IsInteractable()) { any = true; tg.isOn = !tg.isOn; } }
+                        else if (c is IPointerClickHandler h) { taker = true; any = true; h.OnPointerClick(data); }
+                    }
+                    catch (System.Exception e) { UnityHost.Report(e); } // as Unity logs an exception in a handler and goes on
                 }
                 if (taker) return any;
             }
