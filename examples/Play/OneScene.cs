@@ -27,6 +27,7 @@ public static class OneScene
         }
         ui2.Find("WithdrawUI").gameObject.AddComponent<CashUI>();
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
+        GameObject.Find("UICanvas").transform.Find("rainbowBallBtn").gameObject.AddComponent<PropBallBtn>().propMode = BuyPropUI.Prop.rainbow;
 
         GameObject root = new GameObject("GameMain");
         root.AddComponent<GameCtrl>();
@@ -44,9 +45,8 @@ public static class OneScene
     // strip that pushes balls back up.
     static void LayOut(Desktop d)
     {
-        BoxCollider2D bg = d.desktopBg.AddComponent<BoxCollider2D>();
-        bg.size = new Vector2(1000, 1400);
-        bg.isTrigger = true;
+        d.desktopBg.GetComponent<RectTransform>().sizeDelta = new Vector2(1000, 1400);
+        d.desktopBg.AddComponent<BoxCollider2D>().isTrigger = true;
         d.desktopBg.tag = "desktopBg";
         d.launcher.transform.localPosition = new Vector3(0, -600, 0);
         d.readyBallP.transform.localPosition = new Vector3(0, -610, 0);
@@ -54,10 +54,9 @@ public static class OneScene
         Wall(d.wallGroup.wallBottom, 0, -725, 1100, 50);
         Wall(d.wallGroup.wallLeft, -525, 0, 50, 1500);
         Wall(d.wallGroup.wallRight, 525, 0, 50, 1500);
-        BoxCollider2D inner = d.innerBoundary.gameObject.AddComponent<BoxCollider2D>();
-        d.innerBoundary.transform.localPosition = new Vector3(0, -575, 0);
-        inner.size = new Vector2(1000, 250);
-        inner.isTrigger = true;
+        d.innerBoundary.transform.localPosition = new Vector3(0, -700, 0);
+        d.innerBoundary.GetComponent<RectTransform>().sizeDelta = new Vector2(1000, 250);
+        d.innerBoundary.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
     }
 
     static void Wall(GameObject wall, float x, float y, float w, float h)
