@@ -90,6 +90,7 @@ public static class OneScene
         {
             medals.Find("medal" + i).gameObject.SetActive(false);
         }
+        GameObject.Find("UICanvas").transform.Find("rainbowBallBtn").gameObject.AddComponent<PropBallBtn>().propMode = BuyPropUI.Prop.rainbow;
 
         GameObject root = new GameObject("GameMain");
         GameCtrl ctrl = root.AddComponent<GameCtrl>();
