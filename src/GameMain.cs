@@ -588,6 +588,7 @@ public class GameMain : MonoBehaviour
 		limitedRewardBtn.onClick.AddListener(OnClickLimitedRewardBtn);
 		highRewardBtn.onClick.AddListener(OnClickHighRewardBtn);
 		coinTaskBtn.onClick.AddListener(OnClickCoinTaskBtn);
+		menuObj.transform.Find("flyBoxBtn").GetComponent<Button>().onClick.AddListener(OnClickFlyBoxBtn);
 
 		onlienREBtn.GetComponent<Button>().onClick.AddListener(() =>
 		{
@@ -1006,12 +1007,12 @@ public class GameMain : MonoBehaviour
 
     private void ShowFlyBoxBtn()
     {
-
+        menuObj.transform.Find("flyBoxBtn").gameObject.SetActive(true);
     }
 
     private void HideFlyBoxBtn()
     {
-
+        menuObj.transform.Find("flyBoxBtn").gameObject.SetActive(false);
     }
     private void InitServerTSSub(long ts)
     {

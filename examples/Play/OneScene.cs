@@ -43,6 +43,10 @@ public static class OneScene
             sv.gameObject.AddComponent<ScrollRect>().content.gameObject.AddComponent<VerticalLayoutGroup>();
         }
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
+        GameObject.Find("UICanvas").transform.Find("menu/flyBoxBtn").gameObject.AddComponent<FlyBoxBtn>().gameObject.SetActive(false);
+        NOS nos = ui2.Find("FlyBoxUI").gameObject.AddComponent<FlyBoxUI>().GetComponent<NOS>();
+        foreach (GameObject trees in new[] { nos.objLeftTrees, nos.objRightTrees })
+            for (int i = 0; i < 16; i++) ((RectTransform)trees.transform.Find("tree" + i)).anchoredPosition = new Vector2(0, -170 * i);
         HelpManager help = ui2.Find("HelpManager").GetComponent<HelpManager>();
         help.helpInfoGroup.SetActive(false);
         foreach (HelpInfoPanel panel in help.helpInfoPanelArray)

@@ -261,7 +261,9 @@ namespace Server
                     return new JsonObject();
                 case "game/flybox/success":
                     Check(p.FlyBoxTimes > 0, "今日次数已用完");
+                    Check(FlyLeft() == 0, "暂不可开启");
                     p.FlyBoxTimes--;
+                    p.FlyReadyAt = Clock + 60;
                     p.FlyPending = 100;
                     return new JsonObject { ["gold"] = p.FlyPending, ["times"] = p.FlyBoxTimes, ["rate"] = 3 };
                 case "game/flybox/reward":
@@ -293,7 +295,7 @@ namespace Server
                     new JsonObject { ["pos"] = "wheel", ["has_badge"] = WheelLeft() == 0 },
                     new JsonObject { ["pos"] = "task", ["has_badge"] = StageTaskDefs.Keys.Any(s => StageTaskStatus(s) == 1)
                         || MedalDefs.Any(d => Enumerable.Range(1, 4).Any(l => MedalStatus(d.key, l) == 1)) }),
-                ["medals"] = MyMedals(), ["fly_box_left_time"] = -1, ["base_balls"] = p.Balls.DeepClone(),
+                ["medals"] = MyMedals(), ["base_balls"] = p.Balls.DeepClone(),
             };
             foreach (var kv in PropInfo()) o[kv.Key] = kv.Value.DeepClone();
             return o;
@@ -403,7 +405,7 @@ namespace Server
             return new JsonObject
             {
                 ["bomb_ball"] = pr["bomb"].Count, ["bomb_ball_price"] = pr["bomb"].Price,
-                ["rainbow_ball"] = pr["rainbow"].Count, ["rainbow_ball_price"] = pr["rainbow"].Price,
+                ["rainbow_ball"] = pr["rainbow"].Count, ["rainbow_ball_price"] = pr["rainbow"].Price, ["fly_box_left_time"] = FlyLeft(),
             };
         }
 
@@ -419,6 +421,7 @@ namespace Server
 
         static int RaceCost() => Player.RacesToday == 0 ? 0 : 100;
         static long RedLeft(int i) => Player.RedTimes[i] <= 0 ? -1 : Math.Max(0, Player.RedReadyAt[i] - Clock);
+        static long FlyLeft() => Player.FlyBoxTimes <= 0 ? -1 : Math.Max(0, Player.FlyReadyAt - Clock);
         static long WheelLeft() => Player.WheelTimes <= 0 ? -1 : Math.Max(0, Player.WheelReadyAt - Clock);
 
         static void AddMedal(string key, int n)

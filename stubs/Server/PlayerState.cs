@@ -45,6 +45,7 @@ namespace Server
         public List<JsonObject> PayHistory = new List<JsonObject>();
         public List<JsonObject> GoldHistory = new List<JsonObject>();
         public int FlyBoxTimes = 5, FlyPending;
+        public long FlyReadyAt;
         public bool TutorialDone;
 
         public PlayerState(long clock)
