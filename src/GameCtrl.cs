@@ -559,7 +559,8 @@ public class GameCtrl : MonoBehaviour
     }
     public void OpenProtectionGuidelinesUI()
     {
-
+        protectionGuidelinesUI.gameObject.SetActive(true);
+        GameMain.GetInstance().PauseAllBallMove();
     }
     public void CloseProtectionGuidelinesUI()
     {

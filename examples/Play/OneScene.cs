@@ -56,6 +56,15 @@ public static class OneScene
         Items<NormalCashItemHigh>(padHigh.objNormalCashList, 3);
         ui2.Find("WithdrawalsRecordUI").gameObject.AddComponent<WithdrawalsRecordUI>().scrollRect.gameObject.AddComponent<WithdrawalsRecordPanelScrollView>();
         ui2.Find("GoldRecordUI").gameObject.AddComponent<GoldRecordUI>().scrollRect.gameObject.AddComponent<GoldRecordPanelScrollView>();
+        // The settings switches each hold the image of their label.
+        SettingUI setting = ui2.Find("SettingUI").GetComponent<SettingUI>();
+        setting.audioSettingBtn.transform.Find("text");
+        setting.vibratorSettingBtn.transform.Find("text");
+        ui2.Find("UserAgreementUI").gameObject.AddComponent<UserAgreementUI>();
+        ui2.Find("PrivacyPolicyUI").gameObject.AddComponent<PrivacyPolicyUI>();
+        ui2.Find("ProtectionGuidelinesUI").gameObject.AddComponent<ProtectionGuidelinesUI>();
+        ui2.Find("SignoutUI").gameObject.AddComponent<SignoutUI>();
+        ui2.Find("AccountCancellationUI").gameObject.AddComponent<AccountCancellationUI>();
         // The login panel's reminder bubble holds the icon that it animates.
         ui2.Find("WXLoadingUI").gameObject.AddComponent<WXLoadingUI>().redBubble.transform.Find("icon");
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
