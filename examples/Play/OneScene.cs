@@ -58,6 +58,14 @@ public static class OneScene
         ui2.Find("GoldRecordUI").gameObject.AddComponent<GoldRecordUI>().scrollRect.gameObject.AddComponent<GoldRecordPanelScrollView>();
         // The login panel's reminder bubble holds the icon that it animates.
         ui2.Find("WXLoadingUI").gameObject.AddComponent<WXLoadingUI>().redBubble.transform.Find("icon");
+        // The share panel: its four radio tabs, the picture pager with two share pictures (blank white art) paged one view wide, and the share button.
+        ShareContent share = ui2.Find("ShareUI").GetComponent<ShareUI>().shareContent;
+        foreach (string tab in new[] { "tabFriends", "tabTimeline", "tabQrcode", "tabUrl" }) share.objRadioGroup.transform.Find(tab).gameObject.AddComponent<Toggle>();
+        share.objShareImages.AddComponent<TabShareImages>().GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1280);
+        RectTransform pages = share.objShareImages.GetComponent<ScrollRect>().content;
+        Sprite art = WhiteSprite(720, 1280);
+        for (int i = 0; i < 2; i++) pages.Find("image" + i).gameObject.AddComponent<ShareImage>().imgShareImage.sprite = art;
+        share.transform.Find("btnShare").gameObject.AddComponent<Button>().onClick.AddListener(share.OnShare);
         GameObject.Find("UICanvas").transform.Find("timeModeMenu").gameObject.SetActive(false);
         HelpManager help = ui2.Find("HelpManager").GetComponent<HelpManager>();
         help.helpInfoGroup.SetActive(false);
@@ -118,6 +126,15 @@ public static class OneScene
     static void Items<T>(GameObject list, int n) where T : Component
     {
         for (int i = 0; i < n; i++) list.transform.Find("item" + i).gameObject.AddComponent<T>();
+    }
+
+    static Sprite WhiteSprite(int w, int h)
+    {
+        Color32[] px = new Color32[w * h];
+        System.Array.Fill(px, new Color32(255, 255, 255, 255));
+        Texture2D tex = new Texture2D(w, h);
+        tex.SetPixels32(px);
+        return Sprite.Create(tex, new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
     }
 
     static void Wall(GameObject wall, float x, float y, float w, float h)

@@ -20,18 +20,30 @@ public static class Game
         {
             if (t.Namespace != null || t.ContainsGenericParameters) continue;
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral) statics.Add((f, f.IsInitOnly ? null : f.GetValue(null)));
+            {
+                if (f.IsLiteral) continue;
+                object v = f.GetValue(null);
+                statics.Add((f, !f.IsInitOnly ? v : v is IDictionary d ? new Hashtable(d) : v is IList l ? new ArrayList(l) : null));
+            }
         }
     }
 
-    // The game's static state as at its first load (Unity keeps it across scene loads, a new process starts clean).
+    // The game's static state as at its first load, readonly tables refilled (Unity keeps it across scene loads, a new process starts clean).
     static void ResetStatics()
     {
         foreach (var (f, v) in statics)
         {
             if (!f.IsInitOnly) f.SetValue(null, v);
-            else if (f.GetValue(null) is IDictionary d) d.Clear();
-            else if (f.GetValue(null) is IList l && !l.IsFixedSize) l.Clear();
+            else if (f.GetValue(null) is IDictionary d)
+            {
+                d.Clear();
+                foreach (DictionaryEntry e in (Hashtable)v) d.Add(e.Key, e.Value);
+            }
+            else if (f.GetValue(null) is IList l && !l.IsFixedSize)
+            {
+                l.Clear();
+                foreach (object o in (ArrayList)v) l.Add(o);
+            }
         }
     }
 
