@@ -3,8 +3,4 @@
 /// </summary>
 public interface ICashItem
 {
-    void Init(CashItemInfo info, IOnClickCashItem clickHandler);
-    CashItemInfo GetData();
-    void MaybeSelect(int id);
-    void UnSelect();
 }

@@ -1,4 +1,3 @@
 public interface IShareContent
 {
-    void SetInfo(string avatarUrl, string shareUrl);
 }
