@@ -65,7 +65,6 @@ public class JSONObject
     public void AddField(string key, string v) => AddField(key, Str(v));
     public void AddField(string key, int v) => AddField(key, Num(v.ToString(Inv)));
     public void AddField(string key, float v) => AddField(key, Num(v.ToString(Inv)));
-    public void AddField(string key, bool v) => AddField(key, Bool(v));
 
     public void SetField(string key, JSONObject v)
     {

@@ -1,26 +1,16 @@
-// Stand-in for Spine's Unity runtime (Spine, Spine.Unity): SkeletonGraphic whose AnimationState records the animation set.
-using System.Collections.Generic;
+// Stand-in for Spine's Unity runtime (Spine, Spine.Unity): SkeletonGraphic whose AnimationState takes the animation set.
 using UnityEngine;
 
 namespace Spine
 {
-    public class TrackEntry
-    {
-        public int TrackIndex;
-        public string AnimationName;
-        public bool Loop;
-    }
+    public class TrackEntry { }
 
     public class AnimationState
     {
-        readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
-
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            return tracks[trackIndex] = new TrackEntry { TrackIndex = trackIndex, AnimationName = animationName, Loop = loop };
+            return new TrackEntry();
         }
-
-        public TrackEntry GetCurrent(int trackIndex) => tracks.TryGetValue(trackIndex, out var e) ? e : null;
     }
 }
 

@@ -24,7 +24,6 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public RaycastResult pointerCurrentRaycast;
-        public Vector2 position;
     }
 
     public static class ExecuteEvents
@@ -65,8 +64,7 @@ namespace UnityEngine.EventSystems
         private static PointerEventData Data(GameObject go)
         {
             var r = new RaycastResult { gameObject = go };
-            var p = go.transform.position;
-            return new PointerEventData(current) { pointerCurrentRaycast = r, position = new Vector2(p.x, p.y) };
+            return new PointerEventData(current) { pointerCurrentRaycast = r };
         }
 
         // Host: a tap on go. The click goes to the first object from go up its parents that takes clicks:

@@ -6,8 +6,8 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum ForceMode2D { Force, Impulse }
+    public enum RigidbodyType2D { Dynamic, Static }
+    public enum ForceMode2D { Force }
 
     public class Rigidbody2D : Component
     {
@@ -141,7 +141,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public GameObject gameObject => (rigidbody != null ? (Component)rigidbody : collider).gameObject;
         public Transform transform => gameObject.transform;
@@ -161,7 +160,6 @@ namespace UnityEngine
         public Vector2 point;
         public float distance;
         public Transform transform => collider != null ? collider.transform : null;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -314,7 +312,7 @@ namespace UnityEngine
                 foreach (var go in targets)
                 {
                     if (go == null || !go.activeInHierarchy) continue;
-                    if (e.enter) go.SendMessage("OnCollisionEnter2D", new Collision2D { collider = e.other, otherCollider = e.self }, SendMessageOptions.DontRequireReceiver);
+                    if (e.enter) go.SendMessage("OnCollisionEnter2D", new Collision2D { collider = e.other }, SendMessageOptions.DontRequireReceiver);
                     if (e.stay) go.SendMessage("OnTriggerStay2D", e.other, SendMessageOptions.DontRequireReceiver);
                 }
             }

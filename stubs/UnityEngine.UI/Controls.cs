@@ -45,16 +45,14 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : MonoBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { Unconstrained, PreferredSize }
         public FitMode horizontalFit = FitMode.Unconstrained;
-        public FitMode verticalFit = FitMode.Unconstrained;
         public void SetLayoutHorizontal() { }
         public void SetLayoutVertical() { }
     }
 
     public abstract class LayoutGroup : MonoBehaviour
     {
-        public void SetLayoutHorizontal() { }
         public void SetLayoutVertical() { }
     }
 

@@ -5,11 +5,9 @@ namespace UnityEngine.Video
 
     public class VideoPlayer : Behaviour
     {
-        public VideoClip clip;
         public bool isLooping;
-        public bool isPlaying { get; private set; }
         public Texture texture { get; private set; }
-        public void Play() { isPlaying = true; if (texture == null) texture = new Texture2D(2, 2); }
-        public void Stop() { isPlaying = false; texture = null; }
+        public void Play() { if (texture == null) texture = new Texture2D(2, 2); }
+        public void Stop() { texture = null; }
     }
 }

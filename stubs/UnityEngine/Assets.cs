@@ -23,9 +23,7 @@ namespace UnityEngine
 
     public class PhysicsMaterial2D : Object
     {
-        public float friction = 0.4f, bounciness;
         public PhysicsMaterial2D() { }
-        public PhysicsMaterial2D(string name) { this.name = name; }
     }
 
     public class Texture : Object
@@ -44,11 +42,10 @@ namespace UnityEngine
         Color32[] px;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { w = width; h = height; format = textureFormat; }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { w = width; h = height; }
         internal Texture2D() : this(720, 1280, new Color32(255, 255, 255, 255)) { }
         internal Texture2D(int width, int height, Color32 fill) : this(width, height) { this.fill = fill; }
 
-        public TextureFormat format { get; }
         public override int width => w;
         public override int height => h;
         internal Color32[] Pixels { get { if (px == null) { px = new Color32[w * h]; if (fill.a != 0) Array.Fill(px, fill); } return px; } }
@@ -114,7 +111,6 @@ namespace UnityEngine
         readonly string folder;
         public AssetBundle(string folder) { this.folder = folder; name = Path.GetFileName(folder); }
         public T LoadAsset<T>(string name) where T : Object => (T)Resources.Read(folder, name, typeof(T));
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     public static class Resources

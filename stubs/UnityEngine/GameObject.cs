@@ -14,7 +14,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, UnityHost.building)
         {
             UnityHost.roots.Add(transform);
@@ -82,13 +81,6 @@ namespace UnityEngine
             foreach (var ch in transform.children)
                 if ((inactive || ch.gameObject.active) && ch.gameObject.Collect(type, inactive, r, first) && first) return true;
             return false;
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t is object; t = t.parent)
-                foreach (var c in t.gameObject.comps) if (!c.destroyed && c is T x) return x;
-            return default;
         }
 
         // Calls the method on every enabled MonoBehaviour of this object (public or private).

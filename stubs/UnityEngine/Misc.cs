@@ -8,8 +8,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => UnityHost.FrameTime;
-        public static float time => (float)UnityHost.now;
-        public static int frameCount => UnityHost.frame;
     }
 
     public interface ILogger { bool logEnabled { get; set; } }
@@ -23,10 +21,9 @@ namespace UnityEngine
         public static void Log(object message) { if (On) Console.WriteLine(message); }
         public static void LogWarning(object message) { if (On) Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { if (On) Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception e) => UnityHost.Report(e);
     }
 
-    public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
+    public enum RuntimePlatform { Android = 11 }
 
     public static class Application
     {
@@ -48,7 +45,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width => 1080;
-        public static int height => 1920;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -65,10 +61,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { prefs[key] = value; }
         public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) { prefs[key] = value; }
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { prefs.Remove(key); }
         public static void DeleteAll() { prefs.Clear(); }
-        public static void Save() { }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }
@@ -120,7 +113,6 @@ namespace UnityEngine
             }
         }
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }
 
     public class Canvas : Behaviour { }
@@ -128,7 +120,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
     }
 
     public class ParticleSystem : Component
@@ -147,11 +138,7 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "BallAndWall", "effect" };
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName == "IgnoreRaycast" ? "Ignore Raycast" : layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -170,11 +157,5 @@ namespace UnityEngine.SceneManagement
     }
 }
 
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
-    }
-}
+// Empty: src/SuccessUI.cs and SuccessUIOld.cs only import it.
+namespace UnityEngine.Serialization { }

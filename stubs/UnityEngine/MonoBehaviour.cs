@@ -13,19 +13,15 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
     {
         internal bool on = true, awoken, live;
         public bool enabled { get => on; set { if (on == value) return; on = value; UnityHost.Refresh(this); } }
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -42,15 +38,12 @@ namespace UnityEngine
             return UnityHost.StartCo(this, it, methodName);
         }
         public void StopCoroutine(string methodName) { foreach (var c in UnityHost.coroutines) if (c.owner == (object)this && c.name == methodName) c.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in UnityHost.coroutines) if (c.owner == (object)this && c.it == routine) c.done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (var c in UnityHost.coroutines) if (c.owner == (object)this) c.done = true; }
 
         public void Invoke(string methodName, float time) => UnityHost.invokes.Add(new UnityHost.Inv { owner = this, method = methodName, at = UnityHost.now + Math.Max(0, time) });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => UnityHost.invokes.Add(new UnityHost.Inv { owner = this, method = methodName, at = UnityHost.now + Math.Max(0, time), rate = repeatRate });
         public void CancelInvoke() => UnityHost.invokes.RemoveAll(i => i.owner == (object)this);
         public void CancelInvoke(string methodName) => UnityHost.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking(string methodName) => UnityHost.invokes.Exists(i => i.owner == (object)this && i.method == methodName);
     }
 
     public class YieldInstruction { }

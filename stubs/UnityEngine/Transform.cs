@@ -72,12 +72,10 @@ namespace UnityEngine
 
         internal void Detach() { int i = GetSiblingIndex(); if (i >= 0 && Siblings != null) Siblings.RemoveAt(i); }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -91,10 +89,8 @@ namespace UnityEngine
             set => lr = up_ is object ? Quaternion.Inverse(up_.rotation) * value : value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => up_ is object ? Vector3.Scale(up_.lossyScale, ls) : ls;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -124,12 +120,6 @@ namespace UnityEngine
         {
             get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
             set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
         }
     }
 }
