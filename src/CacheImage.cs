@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using SkiaSharp;
 using UnityEngine;
 
 /// <summary>
@@ -53,29 +52,11 @@ public class CacheImage
             Directory.CreateDirectory(dir);
             File.Copy(src, path, true);
         }
-        using (SKBitmap bmp = SKBitmap.Decode(path))
+        Texture2D tex = new Texture2D(2, 2);
+        if (!tex.LoadImage(File.ReadAllBytes(path)))
         {
-            if (bmp == null)
-            {
-                return null;
-            }
-            int w = bmp.Width;
-            int h = bmp.Height;
-            SKColor[] px = bmp.Pixels;
-            // 纹理的第一行在底部
-            Color32[] colors = new Color32[w * h];
-            for (int y = 0; y < h; y++)
-            {
-                for (int x = 0; x < w; x++)
-                {
-                    SKColor c = px[(h - 1 - y) * w + x];
-                    colors[y * w + x] = new Color32(c.Red, c.Green, c.Blue, c.Alpha);
-                }
-            }
-            Texture2D tex = new Texture2D(w, h);
-            tex.SetPixels32(colors);
-            tex.Apply();
-            return Sprite.Create(tex, new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
+            return null;
         }
+        return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Spine's Unity runtime (Spine, Spine.Unity): SkeletonGraphic whose AnimationState takes the animation set.
+// Stand-in for Spine's Unity runtime (Spine, Spine.Unity): SkeletonGraphic whose AnimationState records the animation set.
 using UnityEngine;
 
 namespace Spine
@@ -7,8 +7,11 @@ namespace Spine
 
     public class AnimationState
     {
+        public string Current;
+
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
+            Current = animationName;
             return new TrackEntry();
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): assets (TextAsset, Sprite, Texture2D with pixels, Material, PhysicsMaterial2D), AssetBundle and Resources read from data/, JsonUtility, EncodeToJPG.
+// Stand-in for Unity (UnityEngine): assets (TextAsset, Sprite, Texture2D with pixels, Material, PhysicsMaterial2D), AssetBundle and Resources read from data/, JsonUtility, LoadImage and EncodeToJPG.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,7 +37,7 @@ namespace UnityEngine
     // Pixels row by row from the bottom, as in Unity; allocated on first use.
     public class Texture2D : Texture
     {
-        readonly int w, h;
+        int w, h;
         readonly Color32 fill;
         Color32[] px;
 
@@ -71,10 +71,24 @@ namespace UnityEngine
         }
 
         public void Apply() { }
+
+        internal void Load(int width, int height, SKColor[] p)
+        {
+            w = width; h = height; px = new Color32[w * h];
+            for (int i = 0; i < px.Length; i++) { SKColor c = p[(h - 1 - i / w) * w + i % w]; px[i] = new Color32(c.Red, c.Green, c.Blue, c.Alpha); }
+        }
     }
 
     public static class ImageConversion
     {
+        public static bool LoadImage(this Texture2D tex, byte[] data)
+        {
+            using var bmp = SKBitmap.Decode(data);
+            if (bmp == null) return false;
+            tex.Load(bmp.Width, bmp.Height, bmp.Pixels);
+            return true;
+        }
+
         public static byte[] EncodeToJPG(this Texture2D tex, int quality = 75)
         {
             int w = tex.width, h = tex.height;
