@@ -54,7 +54,11 @@ public static class OneScene
         PadCashHigh padHigh = high.objCashPad.AddComponent<PadCashHigh>();
         Items<ClockInCashItem>(padHigh.objClockInCashList, 2);
         Items<NormalCashItemHigh>(padHigh.objNormalCashList, 3);
-        ui2.Find("WithdrawalsRecordUI").gameObject.AddComponent<WithdrawalsRecordUI>().scrollRect.gameObject.AddComponent<WithdrawalsRecordPanelScrollView>();
+        WithdrawalsRecordUI records = ui2.Find("WithdrawalsRecordUI").gameObject.AddComponent<WithdrawalsRecordUI>();
+        records.scrollRect.gameObject.AddComponent<WithdrawalsRecordPanelScrollView>();
+        CashRecordItem record = records.prefabRecordItem.GetComponent<CashRecordItem>();
+        record.colorNormalText = Color.black;
+        record.colorRedText = new Color(1, 0, 0, 1);
         ui2.Find("GoldRecordUI").gameObject.AddComponent<GoldRecordUI>().scrollRect.gameObject.AddComponent<GoldRecordPanelScrollView>();
         // The settings switches each hold the image of their label.
         SettingUI setting = ui2.Find("SettingUI").GetComponent<SettingUI>();

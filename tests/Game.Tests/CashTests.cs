@@ -118,15 +118,13 @@ public class CashTests
             GameServer.Spend(200, "购买超长名字的道具记录");
         });
         Game.Do(Withdraw, "wait 2");
-        CashRecordItem prf = GameCtrl.GetInstance().withdrawalsRecordUI.GetComponent<WithdrawalsRecordUI>().prefabRecordItem.GetComponent<CashRecordItem>();
-        prf.colorNormalText = Color.black;
-        prf.colorRedText = Color.white;
 
         Game.Do("tap " + High + "objCashPad/btnCashRecord", "wait 1");
         Assert.Equal(20, Rows("WithdrawalsRecordUI", "textRecordNum"));
         Assert.DoesNotContain("加载中", Game.Do("screen"));
         Transform list = GameCtrl.GetInstance().withdrawalsRecordUI.GetComponent<WithdrawalsRecordUI>().objRecordList.transform;
-        Assert.Equal(new[] { Color.white, Color.black, Color.black, Color.black, Color.white },
+        Color red = new Color(1, 0, 0, 1);
+        Assert.Equal(new[] { red, Color.black, Color.black, Color.black, red },
             Enumerable.Range(0, 5).Select(i => list.GetChild(i).GetComponent<CashRecordItem>().textRecordStatus.color));
         Game.Do("drag UI2Canvas/WithdrawalsRecordUI/scrollRect", "wait 1");
         Assert.Equal(25, Rows("WithdrawalsRecordUI", "textRecordNum"));

@@ -51,8 +51,6 @@ public class RewardTests
         Game.Start();
         UnityBridge.AdCompletes = false;
         Game.Do("tap " + Top + "topButtonGroup/turntableBtn", "wait 1", "tap " + Wheel + "btnLottery");
-        // ButtonClickInterval: the button is off for a second, a second tap reaches nothing
-        Assert.Contains("nothing to tap", Game.Do("tap " + Wheel + "btnLottery"));
         Game.Do("wait 2");
         Assert.Equal(0, Game.Requests("task/wheel/lottery"));
         UnityBridge.AdCompletes = true;

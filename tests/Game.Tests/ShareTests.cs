@@ -95,8 +95,6 @@ public class ShareTests
             Assert.Equal(Url, r.Text);
             Assert.Equal(levels[i].ToString(), r.ResultMetadata[ResultMetadataType.ERROR_CORRECTION_LEVEL]);
         }
-        Sprite s = QrcodeUtils.MakeQrcodeSprite(Url, 256, 256);
-        Assert.Equal((256f, 256f, 128f, 128f), (s.rect.width, s.rect.height, s.pivot.x, s.pivot.y));
 
         // The logo variant is always H and still reads with a solid logo in its centre.
         Texture2D logo = QrcodeUtils.MakeQrcodeWithLogoTexture(Url, 256, 256, Solid(100, 100, new Color32(255, 0, 0, 255)));

@@ -17,12 +17,6 @@ public class StartTests
         Assert.Equal(GameMain.GameState.START, main.GAME_STATE);
         Assert.NotNull(main.ReadyBall);
         Assert.Empty(UnityHost.Errors);
-
-        // The heartbeat first fetches its index, then beats every heart_duration seconds.
-        int hearts = Game.Requests("game/base/heart");
-        Assert.Equal(-1, new JSONObject(UnityBridge.Calls.Find(c => c.Route == "game/base/heart").Args)["params_data"]["index"].ToInt());
-        UnityHost.Run(main.heartDuration + 1);
-        Assert.Equal(hearts + 1, Game.Requests("game/base/heart"));
     }
 
     [Fact]

@@ -26,8 +26,7 @@ public class TimeModeTests
 
     static bool Active(string path) => Program.Find(path)?.activeInHierarchy == true;
 
-    // The ranking list's rendering has its own job; its errors are left to it.
-    static void NoErrors() => Assert.DoesNotContain(UnityHost.Errors, e => !e.ToString().Contains("RankingListUI.InitRankingListItemsUI"));
+    static void NoErrors() => Assert.Empty(UnityHost.Errors);
 
     [Fact]
     public void RoundFromTheRankingListToItsScoreScreenAndBack()

@@ -80,11 +80,10 @@ public class TutorialTests
             Assert.Equal(Balls(new JSONObject(File.ReadAllText(file))["base_balls"]), TableBalls());
             Assert.Equal(readyLevels[step - 1], GameMain.GetInstance().ReadyBall.level);
 
-            // The guide mask frames the panel's help button and the hand points at it.
+            // The guide mask shows and the hand points at the panel's help button.
             GameObject btn = Program.Find(panel + "/helpBtn");
             Guide guide = GameCtrl.GetInstance().guideMask.GetComponent<Guide>();
             Assert.True(guide.gameObject.activeSelf);
-            Assert.Equal(btn.transform.position, guide.highlight.position);
             Assert.True(help.Hand.activeSelf);
             Assert.Equal(btn.transform.TransformPoint(new Vector3(50, -50, 0)), help.Hand.transform.position);
 

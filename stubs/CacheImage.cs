@@ -1,14 +1,10 @@
+// Stand-in for the image-cache utility CacheImage that the game calls and the tree does not hold: loads an image from a
+// local path, a file:// URL or its copy in persistentDataPath/ImageCache (named by the URL's MD5) as a Sprite, a frame later.
 using System;
 using System.Collections;
 using System.IO;
 using UnityEngine;
 
-/// <summary>
-/// Loads an image by URL as a Sprite, keeping the file in persistentDataPath/ImageCache under the
-/// MD5 of the URL. A cached file, a local path or a file:// URL can be read; there is no network
-/// download, so any other URL, like an unreadable image, gives null. The callback runs a frame
-/// later, as after a download.
-/// </summary>
 public class CacheImage
 {
     private MonoBehaviour _host;
