@@ -8,6 +8,8 @@ public class CashUI : MonoBehaviour
     public GameObject objCashHigh;
     void OnEnable()
     {
+        // Runs before the contents' OnEnable: this open fetches pay/info anew, whatever a refresh cached while the panel was closed.
+        CashDataManager.GetInstance().ClearData();
         btnClose.onClick.AddListener(() => {
             GameCtrl.GetInstance().CloseWithdrawUI();
         });

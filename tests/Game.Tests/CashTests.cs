@@ -151,4 +151,22 @@ public class CashTests
         Assert.False(Program.Find("UI2Canvas/WithdrawalsRecordUI/objRecordListSV").activeSelf);
         Assert.Empty(UnityHost.Errors);
     }
+
+    [Fact]
+    public void EachOpenShowsTheCoinsAsOfThatOpen()
+    {
+        Game.Start();
+        // After a first open, closing the fly box refreshes all UI (pay/info too) while the withdraw panel is closed; the wheel then pays more.
+        Game.Do(Withdraw, "wait 2", "tap UI2Canvas/WithdrawUI/btnClose", "tap UICanvas/menu/flyBoxBtn", "wait 0.5");
+        for (int i = 0; i < 3; i++) Game.Do("tap UI2Canvas/FlyBoxUI/btnSpeedUp", "wait 0.3");
+        Game.Do("wait 1", "tap UI2Canvas/ReceiveUI/btnReceiveFree", "wait 3");
+        Game.Do("tap UICanvas/menu/topGroup/topButtonGroup/turntableBtn", "wait 1", "tap UI2Canvas/TurntableUI/btnLottery", "wait 5",
+            "tap UI2Canvas/ReceiveCompleteUI/btnOk", "tap UI2Canvas/TurntableUI/btnBack");
+        int gold = GameServer.Player.Gold;
+        Assert.True(gold > 100);
+        string screen = Game.Do(Withdraw, "wait 2", "screen");
+        Assert.Contains(Low + "objUserInfoPad/textCoin: " + gold, screen);
+        Assert.Contains("UICanvas/menu/topGroup/topGameInfo/coinBar/coinText: " + gold, screen);
+        Assert.Empty(UnityHost.Errors);
+    }
 }
