@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using com.evvotro.brigde;
+using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -7,9 +9,12 @@ using UnityEngine.UI;
 // The start: registers and loads OneScene, runs frames and plays the input lines read from standard input.
 public static class Program
 {
+    static int shellSeen;
+
     public static void Main()
     {
         UnityHost.LogToConsole = false;
+        UnityHost.ErrorsToConsole = true;
         OneScene.Register();
         UnityHost.LoadScene("OneScene");
         UnityHost.Step();
@@ -56,9 +61,31 @@ public static class Program
                 return "";
             case "screen":
                 return Screen();
+            case "day":
+                // The server's clock passes the next midnight, then the player opens the game again (PlayerPrefs stay).
+                GameServer.ToNextMidnight();
+                UnityHost.Step();
+                UnityHost.LoadScene("OneScene");
+                UnityHost.Step();
+                return "";
+            case "shell":
+                return Shell();
             default:
                 return line == "" ? "" : "unknown command: " + line;
         }
+    }
+
+    // The calls the shell received since the last "shell", one a line as "method args", server requests left out.
+    static string Shell()
+    {
+        var sb = new System.Text.StringBuilder();
+        shellSeen = Math.Min(shellSeen, UnityBridge.Calls.Count); // a reset empties the list
+        for (; shellSeen < UnityBridge.Calls.Count; shellSeen++)
+        {
+            BridgeCall c = UnityBridge.Calls[shellSeen];
+            if (c.Method != "requestNet") sb.Append(c.Method).Append(' ').Append(c.Args).Append('\n');
+        }
+        return sb.ToString().TrimEnd();
     }
 
     // The scene object at a path such as "UI2Canvas/SettingUI/closeBtn", without making it.

@@ -26,7 +26,7 @@ namespace com.evvotro.brigde
         public static bool AdCompletes = true, ActiveAppAdPermission = true;
         static readonly Dictionary<string, string> failNext = new Dictionary<string, string>();
         static readonly List<(int frame, string json)> replies = new List<(int, string)>();
-        static int frame;
+        static int frame, wallFrame = -1;
         static readonly JsonSerializerOptions Opts = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         static UnityBridge()
@@ -60,6 +60,12 @@ namespace com.evvotro.brigde
                     Reply(failNext.Remove("taskJump", out string why)
                         ? new JsonObject { ["handler"] = Str(t["handler"]), ["error"] = why }
                         : new JsonObject { ["handler"] = Str(t["handler"]), ["data"] = new JsonObject { ["task_type"] = Str(t["action"]), ["pos"] = Str(t["pos"]) } });
+                    return null;
+                case "showXW":
+                case "showMG":
+                case "showCbdTaskList":
+                    // the wall's page opens over the game and is left: focus is lost on the next frame and back on the one after
+                    wallFrame = frame;
                     return null;
                 case "getUID": return GameServer.Player.Uid.ToString();
                 case "getUserToken": return "token" + GameServer.Player.Uid;
@@ -139,6 +145,12 @@ namespace com.evvotro.brigde
                     replies.RemoveAt(i);
                     SentManager.GetInstance().OnMessageReceive(json);
                 }
+                if (wallFrame >= 0 && frame > wallFrame)
+                {
+                    bool back = frame > wallFrame + 1;
+                    UnityHost.Broadcast("OnApplicationFocus", back);
+                    if (back) wallFrame = -1;
+                }
             }
             finally { frame++; }
         }
@@ -155,6 +167,7 @@ namespace com.evvotro.brigde
             failNext.Clear();
             replies.Clear();
             frame = 0;
+            wallFrame = -1;
         }
     }
 }

@@ -18,20 +18,33 @@ namespace Server
         static long baseTs;
         static double clock;
         static List<int> skipHits;
+        static DateTime day;
         public static long Clock => (long)clock;
         public static long Now => baseTs + Clock;
+        static DateTime Today => DateTimeOffset.FromUnixTimeSeconds(Now).LocalDateTime.Date;
 
         static GameServer()
         {
             Reset();
-            UnityHost.AfterUpdate += () => clock += Time.deltaTime;
+            UnityHost.AfterUpdate += Tick;
             UnityHost.Resetting += Reset;
         }
+
+        // The clock moves with the frames; passing local midnight rolls the day, as the real server does.
+        static void Tick()
+        {
+            clock += Time.deltaTime;
+            if (Today != day) NewDay();
+        }
+
+        /// <summary>Moves the clock to the next local midnight; the day rolls at the end of the next frame.</summary>
+        public static void ToNextMidnight() => clock += new DateTimeOffset(Today.AddDays(1)).ToUnixTimeSeconds() - Now;
 
         public static void Reset()
         {
             baseTs = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             clock = 0;
+            day = Today;
             skipHits = null;
             ClientConf = NewConf();
             NewPlayer();
@@ -344,7 +357,7 @@ namespace Server
             if (coins > 0) Gain(coins, "合成奖励");
         }
 
-        /// <summary>Moves the server to the next day: pool to claimable, ranks settled, daily counters reset.</summary>
+        /// <summary>Moves the server to the next day: pool to claimable, ranks settled (dated the day that ended), daily counters reset.</summary>
         public static void NewDay()
         {
             var p = Player;
@@ -355,7 +368,7 @@ namespace Server
                 int reward = RankReward(rk);
                 var e = new JsonObject
                 {
-                    ["date"] = DateTimeOffset.FromUnixTimeSeconds(Now).ToLocalTime().ToString("yyyyMMdd"), ["rank"] = rank,
+                    ["date"] = day.ToString("yyyyMMdd"), ["rank"] = rank,
                     [race ? "score" : "stage"] = race ? p.BestScoreToday : p.MaxStage,
                     ["praise"] = Praises(race ? "race" : "improve", p.Uid, false), ["reward"] = reward,
                 };
@@ -379,6 +392,7 @@ namespace Server
             p.SignAd = p.AdCount = 0;
             p.FlyBoxTimes = 5;
             foreach (var it in p.Props.Values) it.AdTimes = 5;
+            day = Today;
         }
 
         /// <summary>The shell reports each rewarded video watched to the end (clock-in counts any video).</summary>

@@ -12,6 +12,8 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
         public static string DataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "data");
         public static bool LogToConsole = true;
+        // Errors and exceptions go to standard error also when LogToConsole is off.
+        public static bool ErrorsToConsole;
         public static bool DebugBuild = false;
         public static bool QuitRequested;
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -237,7 +239,7 @@ namespace UnityEngine
         internal static void Report(Exception e)
         {
             if (Errors.Count < 1000) Errors.Add(e);
-            if (LogToConsole && reported.Add(e.GetType() + e.Message + e.StackTrace)) Console.Error.WriteLine("Exception: " + e);
+            if ((LogToConsole || ErrorsToConsole) && reported.Add(e.GetType() + e.Message + e.StackTrace)) Console.Error.WriteLine("Exception: " + e);
         }
 
         // ---- Invoke and coroutines ----

@@ -98,8 +98,8 @@ public class RewardTests
     {
         Game.Start();
         GameServer.Player.TodayPool = 700;
-        GameServer.NewDay();
-        Restart();
+        Game.Do("day", "wait 5");
+        Assert.Equal(700, GameServer.Player.YesterdayPool);
         Assert.True(Open("PoolGoldUI"));
         Assert.Contains(Pool + "poolGoldText: 700/3000\n" + Pool + "btnInfoText: 无需观看广告", Screen());
         Game.Do("tap " + Pool + "rewardBtn", "wait 1");
@@ -110,9 +110,9 @@ public class RewardTests
 
         // the clock reaches local midnight while playing: heartbeat, then the pool opens with today's pool
         GameServer.Player.TodayPool = 300;
-        GameServer.NewDay();
+        GameServer.ToNextMidnight();
         int hearts = Game.Requests("game/base/heart");
-        long midnight = new System.DateTimeOffset(System.DateTime.Today.AddDays(1)).ToUnixTimeSeconds();
+        long midnight = GameServer.Now;
         for (int i = 0; i < 3 && !Open("PoolGoldUI"); i++)
         {
             Constant.serverTSSub = midnight - Constant.GetTimeStamp();
@@ -192,12 +192,10 @@ public class RewardTests
         Game.Start();
         Game.Do("tap " + Top + "topGameInfo/limitedRewardBtn", "tap " + Top + "topButtonGroup/highRewardBtn",
             "tap " + Top + "topButtonGroup/coinTaskBtn");
-        Assert.Equal(new[] { "showCbdTaskList", "showXW", "showMG" },
-            UnityBridge.Calls.Where(c => c.Method.StartsWith("show") && c.Method != "showReward").Select(c => c.Method));
+        Assert.Equal("showCbdTaskList []\nshowXW []\nshowMG []", Game.Do("shell").Trim());
+        // the shell's wall page takes the focus and gives it back a frame later
         int infos = Game.Requests("game/info");
-        UnityHost.Broadcast("OnApplicationFocus", false);
         GameServer.Gain(500, "任务墙");
-        UnityHost.Broadcast("OnApplicationFocus", true);
         Game.Do("wait 1");
         Assert.True(Game.Requests("game/info") > infos);
         Assert.Equal("500", Coins());
