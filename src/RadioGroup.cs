@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Makes the Toggle children one choice: turning one on turns the others off and tells the
-/// listeners its index; the chosen one cannot be turned off by itself.
+/// listeners its index; the chosen one cannot be turned off by itself. The one the scene has on
+/// is told to the listeners at Start.
 /// </summary>
 public class RadioGroup : MonoBehaviour
 {
@@ -30,6 +31,10 @@ public class RadioGroup : MonoBehaviour
                     _toggles[idx].isOn = true;
                 }
             });
+        }
+        if (_current >= 0)
+        {
+            _onChanged?.Invoke(_current);
         }
     }
 

@@ -59,6 +59,9 @@ public static class OneScene
         CashRecordItem record = records.prefabRecordItem.GetComponent<CashRecordItem>();
         record.colorNormalText = Color.black;
         record.colorRedText = new Color(1, 0, 0, 1);
+        InviteRecordUI invites = ui2.Find("InviteRecordUI").gameObject.AddComponent<InviteRecordUI>();
+        invites.scrollRect.gameObject.AddComponent<InviteRecordPanelScrollView>();
+        ui2.Find("InviteUI").gameObject.AddComponent<InviteUI>();
         ui2.Find("GoldRecordUI").gameObject.AddComponent<GoldRecordUI>().scrollRect.gameObject.AddComponent<GoldRecordPanelScrollView>();
         // The settings switches each hold the image of their label.
         SettingUI setting = ui2.Find("SettingUI").GetComponent<SettingUI>();
@@ -77,9 +80,10 @@ public static class OneScene
             new GameObject("light" + i, typeof(TurntableLight)).transform.SetParent(wheel.objLightBar.transform);
         }
         ui2.Find("RestartUI").gameObject.AddComponent<RestartUI>();
-        // The share panel: its four radio tabs, the picture pager with two share pictures (blank white art) paged one view wide, and the share button.
+        // The share panel: its four radio tabs (the first on), the picture pager with two share pictures (blank white art) paged one view wide, and the share button.
         ShareContent share = ui2.Find("ShareUI").GetComponent<ShareUI>().shareContent;
         foreach (string tab in new[] { "tabFriends", "tabTimeline", "tabQrcode", "tabUrl" }) share.objRadioGroup.transform.Find(tab).gameObject.AddComponent<Toggle>();
+        share.objRadioGroup.transform.Find("tabFriends").GetComponent<Toggle>().isOn = true;
         share.objShareImages.AddComponent<TabShareImages>().GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1280);
         RectTransform pages = share.objShareImages.GetComponent<ScrollRect>().content;
         Sprite art = WhiteSprite(720, 1280);

@@ -39,6 +39,9 @@ namespace Server
 
         public static void NewPlayer() => Player = new PlayerState(Clock);
 
+        // Every player the server keeps: the one player.
+        static IEnumerable<PlayerState> Players => new[] { Player };
+
         class Refuse : Exception
         {
             public readonly int Code;
@@ -286,6 +289,10 @@ namespace Server
                     Gain(g, "飞行宝箱");
                     return new JsonObject { ["gold"] = g };
                 }
+                case "user/invite/info":
+                    return new JsonObject { ["avatar"] = p.Avatar, ["invite_url"] = "https://example.com/invite?uid=" + p.Uid };
+                case "user/invite/history":
+                    return Page(Players.Where(q => q.Inviter == p.Uid).Select(q => new JsonObject { ["nickname"] = q.Nickname }).ToList(), I(b, "page"), 20);
                 case "task/special/watchad":
                     Gain(50, "任务奖励");
                     return new JsonObject { ["gold"] = 50 };

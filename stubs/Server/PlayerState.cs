@@ -13,6 +13,8 @@ namespace Server
     {
         public int Uid = 10001;
         public string Nickname = "微信用户";
+        public string Avatar = "";
+        public int Inviter;
         public int Stage = 1, MaxStage = 1, MaxStageYesterday;
         public int TotalGold, UsedGold;
         public int Gold { get => TotalGold - UsedGold; set => TotalGold = UsedGold + value; }
