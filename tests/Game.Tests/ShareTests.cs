@@ -8,10 +8,10 @@ using Xunit;
 using ZXing;
 using ZXing.QrCode.Internal;
 
-// J17: the share panel, opened by its public call GameCtrl.OpenShareUI (nothing in the tree joins the invite panel to it).
+// J17: the invite panel and the panels it opens; the share panel also by its public call GameCtrl.OpenShareUI.
 public class ShareTests
 {
-    const string Url = "https://example.com/invite?code=42";
+    const string Url = "https://example.com/invite?code=42", Invite = "https://example.com/invite?uid=10001";
     const string C = "UI2Canvas/ShareUI/shareContent/";
     static readonly string Dir = Application.persistentDataPath;
 
@@ -39,18 +39,17 @@ public class ShareTests
     }
 
     [Fact]
-    public void EachTabSharesTheInviteFromTheStart()
+    public void InviteSharesEachTabThenHelpAndRecordsFromTheStart()
     {
-        Game.Start();
-        Game.Do("tap UICanvas/menu/topGroup/topButtonGroup/inviteBtn");
-        Assert.True(Program.Find("UI2Canvas/InviteUI").activeSelf);
         string avatar = Path.Combine(Path.GetTempPath(), "share-test-avatar.png");
         using (SKBitmap red = new SKBitmap(40, 40)) { red.Erase(SKColors.Red); File.WriteAllBytes(avatar, red.Encode(SKEncodedImageFormat.Png, 100).ToArray()); }
-        Open(avatar, Url);
-        Assert.Contains(C + "objShareUrl/textShareUrl: " + Url, Game.Do("screen"));
+        Game.Start(setUp: () => Server.GameServer.Player.Avatar = avatar);
+        foreach (string f in new[] { "share.jpg", "qrcode.jpg" }) File.Delete(Path.Combine(Dir, f));
+        Assert.Contains("UI2Canvas/InviteUI/textInviteUrl: " + Invite, Game.Do("tap UICanvas/menu/topGroup/topButtonGroup/inviteBtn", "wait 1", "screen"));
+        Game.Do("tap UI2Canvas/InviteUI/btnShare", "wait 1");
 
-        // Friends, then timeline: the shown picture with the avatar and the invite QR code goes to the shell as share.jpg.
-        Game.Do("tap " + C + "objRadioGroup/tabFriends", "tap " + C + "btnShare");
+        // Friends (the tab on at opening), then timeline: the shown picture with the avatar and the invite QR code goes to the shell as share.jpg.
+        Game.Do("tap " + C + "btnShare");
         string shared = Path.Combine(Dir, "share.jpg");
         Assert.Equal("{\"icon\":\"" + shared + "\",\"type\":1,\"content_type\":2}", UnityBridge.Shares.Single());
         using (SKBitmap b = Jpg("share.jpg"))
@@ -58,7 +57,7 @@ public class ShareTests
             Assert.Equal((720, 1280), (b.Width, b.Height));
             SKColor a = b.GetPixel(111, 1279 - 117);
             Assert.True(a.Red > 200 && a.Green < 60, "avatar at (61,67) " + a);
-            Assert.Equal(Url, Read(b)?.Text);
+            Assert.Equal(Invite, Read(b)?.Text);
         }
         Game.Do("tap " + C + "objRadioGroup/tabTimeline", "tap " + C + "btnShare");
         Assert.Equal("{\"icon\":\"" + shared + "\",\"type\":2,\"content_type\":2}", UnityBridge.Shares[1]);
@@ -69,16 +68,22 @@ public class ShareTests
         Assert.True(Program.Find(C + "objShareQrcode").activeSelf);
         Game.Do("tap " + C + "btnShare");
         Assert.Equal(Path.Combine(Dir, "qrcode.jpg"), UnityBridge.SavedImages.Single());
-        using (SKBitmap q = Jpg("qrcode.jpg")) Assert.Equal(Url, Read(q).Text);
+        using (SKBitmap q = Jpg("qrcode.jpg")) Assert.Equal(Invite, Read(q).Text);
 
         // Link tab: the share button and the copy button both copy the link.
         Game.Do("tap " + C + "objRadioGroup/tabUrl", "tap " + C + "btnShare");
-        Assert.Equal(Url, UnityBridge.CopiedText);
+        Assert.Equal(Invite, UnityBridge.CopiedText);
         Game.Do("tap " + C + "objShareUrl/btnCopyUrl", "wait 1");
         Assert.Equal(2, UnityBridge.Calls.Count(c => c.Method == "copyText"));
 
-        Game.Do("tap UI2Canvas/ShareUI/btnCancel");
-        Assert.False(GameCtrl.GetInstance().shareUI.activeSelf);
+        // Help shows the link; the records of the one player's link are empty, also on the next page; closing frees the table.
+        Game.Do("tap UI2Canvas/ShareUI/btnCancel", "tap UI2Canvas/InviteUI/btnHelp");
+        Assert.Contains("UI2Canvas/InviteHelpUI/textInviteUrl: " + Invite, Game.Do("screen"));
+        Game.Do("tap UI2Canvas/InviteHelpUI/btnClose", "tap UI2Canvas/InviteUI/btnRecord", "wait 1", "drag UI2Canvas/InviteRecordUI/scrollRect", "wait 1");
+        Assert.True(Program.Find("UI2Canvas/InviteRecordUI/textNoRecord").activeSelf);
+        Assert.Equal(2, Game.Requests("user/invite/history"));
+        Game.Do("tap UI2Canvas/InviteRecordUI/btnClose", "tap UI2Canvas/InviteUI/btnClose", "touch 540 900", "move 540 1000", "up");
+        Assert.Contains("剩19球", Game.Do("wait 3", "screen"));
         Assert.Empty(UnityHost.Errors);
     }
 
@@ -128,13 +133,10 @@ public class ShareTests
     }
 
     [Fact]
-    public void NothingGoesOutBeforeATabAndReopeningUsesTheNewLink()
+    public void ReopeningUsesTheNewLink()
     {
         Game.Start();
         Open("", Url);
-        Game.Do("tap " + C + "btnShare", "wait 1");
-        Assert.DoesNotContain(UnityBridge.Calls, c => c.Method == "shareApp" || c.Method == "copyText" || c.Method == "saveImageToAlbum");
-
         Game.Do("tap UI2Canvas/ShareUI/btnCancel");
         const string Other = "https://example.com/invite?code=77";
         Open("", Other);
