@@ -62,7 +62,8 @@ public static class Program
             case "screen":
                 return Screen();
             case "day":
-                // The server's clock passes the next midnight, then the player opens the game again (PlayerPrefs stay).
+                // The player closes the game, the server's clock passes the next midnight, then the player opens the game again (PlayerPrefs stay).
+                UnityHost.Broadcast("OnApplicationQuit");
                 GameServer.ToNextMidnight();
                 UnityHost.Step();
                 UnityHost.LoadScene("OneScene");
