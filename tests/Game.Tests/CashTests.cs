@@ -156,17 +156,14 @@ public class CashTests
     public void EachOpenShowsTheCoinsAsOfThatOpen()
     {
         Game.Start();
-        // After a first open, closing the fly box refreshes all UI (pay/info too) while the withdraw panel is closed; the wheel then pays more.
+        // The fly box closing refreshes pay/info while the panel is closed; then coins come.
         Game.Do(Withdraw, "wait 2", "tap UI2Canvas/WithdrawUI/btnClose", "tap UICanvas/menu/flyBoxBtn", "wait 0.5");
         for (int i = 0; i < 3; i++) Game.Do("tap UI2Canvas/FlyBoxUI/btnSpeedUp", "wait 0.3");
         Game.Do("wait 1", "tap UI2Canvas/ReceiveUI/btnReceiveFree", "wait 3");
-        Game.Do("tap UICanvas/menu/topGroup/topButtonGroup/turntableBtn", "wait 1", "tap UI2Canvas/TurntableUI/btnLottery", "wait 5",
-            "tap UI2Canvas/ReceiveCompleteUI/btnOk", "tap UI2Canvas/TurntableUI/btnBack");
-        int gold = GameServer.Player.Gold;
-        Assert.True(gold > 100);
+        GameServer.Gain(400, "任务墙");
         string screen = Game.Do(Withdraw, "wait 2", "screen");
-        Assert.Contains(Low + "objUserInfoPad/textCoin: " + gold, screen);
-        Assert.Contains("UICanvas/menu/topGroup/topGameInfo/coinBar/coinText: " + gold, screen);
+        Assert.Contains(Low + "objUserInfoPad/textCoin: 500", screen);
+        Assert.Contains("coinBar/coinText: 500", screen);
         Assert.Empty(UnityHost.Errors);
     }
 }

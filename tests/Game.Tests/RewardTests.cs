@@ -193,7 +193,6 @@ public class RewardTests
         Game.Do("tap " + Top + "topGameInfo/limitedRewardBtn", "tap " + Top + "topButtonGroup/highRewardBtn",
             "tap " + Top + "topButtonGroup/coinTaskBtn");
         Assert.Equal("showCbdTaskList []\nshowXW []\nshowMG []", Game.Do("shell").Trim());
-        // the shell's wall page takes the focus and gives it back a frame later
         int infos = Game.Requests("game/info");
         GameServer.Gain(500, "任务墙");
         Game.Do("wait 1");

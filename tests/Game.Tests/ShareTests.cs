@@ -48,7 +48,7 @@ public class ShareTests
         Assert.Contains("UI2Canvas/InviteUI/textInviteUrl: " + Invite, Game.Do("tap UICanvas/menu/topGroup/topButtonGroup/inviteBtn", "wait 1", "screen"));
         Game.Do("tap UI2Canvas/InviteUI/btnShare", "wait 1");
 
-        // Friends (the tab on at opening), then timeline: the shown picture with the avatar and the invite QR code goes to the shell as share.jpg.
+        // Friends (on at opening), then timeline: the picture with the avatar and the invite QR code goes to the shell as share.jpg.
         Game.Do("tap " + C + "btnShare");
         string shared = Path.Combine(Dir, "share.jpg");
         Assert.Equal("{\"icon\":\"" + shared + "\",\"type\":1,\"content_type\":2}", UnityBridge.Shares.Single());
@@ -76,7 +76,7 @@ public class ShareTests
         Game.Do("tap " + C + "objShareUrl/btnCopyUrl", "wait 1");
         Assert.Equal(2, UnityBridge.Calls.Count(c => c.Method == "copyText"));
 
-        // Help shows the link; the records of the one player's link are empty, also on the next page; closing frees the table.
+        // Help shows the link; the records are empty, also on the next page; closing frees the table.
         Game.Do("tap UI2Canvas/ShareUI/btnCancel", "tap UI2Canvas/InviteUI/btnHelp");
         Assert.Contains("UI2Canvas/InviteHelpUI/textInviteUrl: " + Invite, Game.Do("screen"));
         Game.Do("tap UI2Canvas/InviteHelpUI/btnClose", "tap UI2Canvas/InviteUI/btnRecord", "wait 1", "drag UI2Canvas/InviteRecordUI/scrollRect", "wait 1");
