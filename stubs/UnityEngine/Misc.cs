@@ -20,7 +20,7 @@ namespace UnityEngine
         static bool On => unityLogger.logEnabled && UnityHost.LogToConsole;
         public static void Log(object message) { if (On) Console.WriteLine(message); }
         public static void LogWarning(object message) { if (On) Console.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { if (unityLogger.logEnabled && (UnityHost.LogToConsole || UnityHost.ErrorsToConsole)) Console.Error.WriteLine("Error: " + message); }
+        public static void LogError(object message) { if (unityLogger.logEnabled && UnityHost.ShowsErrors) Console.Error.WriteLine("Error: " + message); }
     }
 
     public enum RuntimePlatform { Android = 11 }

@@ -14,6 +14,7 @@ namespace UnityEngine
         public static bool LogToConsole = true;
         // Errors and exceptions go to standard error also when LogToConsole is off.
         public static bool ErrorsToConsole;
+        internal static bool ShowsErrors => LogToConsole || ErrorsToConsole;
         public static bool DebugBuild = false;
         public static bool QuitRequested;
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -239,7 +240,7 @@ namespace UnityEngine
         internal static void Report(Exception e)
         {
             if (Errors.Count < 1000) Errors.Add(e);
-            if ((LogToConsole || ErrorsToConsole) && reported.Add(e.GetType() + e.Message + e.StackTrace)) Console.Error.WriteLine("Exception: " + e);
+            if (ShowsErrors && reported.Add(e.GetType() + e.Message + e.StackTrace)) Console.Error.WriteLine("Exception: " + e);
         }
 
         // ---- Invoke and coroutines ----
