@@ -81,11 +81,16 @@ public class ContentCashHigh : MonoBehaviour
             return;
         }
         CashItemInfo info = objCashPad.GetComponent<PadCashHigh>().GetSelectedCashItemInfo();
+        // Nothing is selected before pay/info has answered.
+        if (info == null)
+        {
+            return;
+        }
         DoCash(info);
     }
 
     /// <summary>
-    /// info comes from PadCashHigh. If nothing is selected and it is null, this call throws.
+    /// info comes from PadCashHigh and is never null here.
     /// </summary>
     private void DoCash(CashItemInfo info) {
         Debug.Log("DoCash: " + info.ToString());

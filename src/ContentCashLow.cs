@@ -71,10 +71,14 @@ public class ContentCashLow : MonoBehaviour
         }
 
         CashItemInfo info = objCashPad.GetComponent<PadCashLow>().GetSelectedCashItemInfo();
+        JSONObject cashData = CashDataManager.GetInstance().GetCashData();
 
-        // Compared against the cached amount. This assumes the cache is filled, since the screen
-        // clears it only when it is disabled.
-        if (CashDataManager.GetInstance().GetCashData()["amount"].f < info.money){
+        // Before pay/info has answered there is no tier selected and no amount to compare.
+        if (info == null || cashData == null)
+        {
+            return;
+        }
+        if (cashData["amount"].f < info.money){
             GameCtrl.GetInstance().OpenToastUI("金币不足");
             return;
         }

@@ -39,7 +39,7 @@ public class GoldRecordUI : MonoBehaviour
             return;
         }
 
-        // The page number grows even if that page comes back empty or fails.
+        // The page number grows even if that page comes back empty; a failed page is rolled back.
         LoadGoldRecord(++uiPage);
     }
 
@@ -71,7 +71,7 @@ public class GoldRecordUI : MonoBehaviour
         JSONObject param = new JSONObject();
         param.AddField("page", page);
 
-        // On failure the loading toast is left for its own timed fade to close.
+        // On failure the error toast takes the loading toast's place.
         GameObject objToast = GameCtrl.GetInstance().OpenToastUI("加载中...");
 
         RequestUtils.Request("game/gold/history", param, 
@@ -80,6 +80,9 @@ public class GoldRecordUI : MonoBehaviour
             GameObject.Destroy(objToast);
         }, (int errCode, string err) => {
             Debug.Log("加载金币记录失败：" + err);
+            GameCtrl.GetInstance().OpenToastUI("加载金币记录失败：" + err);
+            // The next drag asks for this page again.
+            uiPage = page - 1;
         });
     }
 

@@ -30,9 +30,9 @@ public class PadCashHigh : MonoBehaviour, IOnClickCashItem
     private void OnEnable()
     {
         // Item lists are rebuilt on every enable and cleared on disable, so repeated enables never
-        // duplicate entries.
-        _listClockInCashItem.AddRange(objClockInCashList.GetComponentsInChildren<ClockInCashItem>());
-        _listNormalCashItem.AddRange(objNormalCashList.GetComponentsInChildren<NormalCashItemHigh>());
+        // duplicate entries. Tiles hidden by an earlier refresh are included.
+        _listClockInCashItem.AddRange(objClockInCashList.GetComponentsInChildren<ClockInCashItem>(true));
+        _listNormalCashItem.AddRange(objNormalCashList.GetComponentsInChildren<NormalCashItemHigh>(true));
         
         EventBus.GetInstance().AddListener(EventDef.UPDATE_CASH_PAD, OnUpdateCashPad);
         btnCashRecord.onClick.AddListener(() =>

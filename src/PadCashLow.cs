@@ -26,7 +26,7 @@ public class PadCashLow : MonoBehaviour, IOnClickCashItem
     
     private void OnEnable()
     {
-        _listCashItem.AddRange(objNormalCashList.GetComponentsInChildren<NormalCashItemLow>());
+        _listCashItem.AddRange(objNormalCashList.GetComponentsInChildren<NormalCashItemLow>(true));
         EventBus.GetInstance().AddListener(EventDef.UPDATE_CASH_PAD, OnUpdateCashPad);
         btnCashRecord.onClick.AddListener((() =>
         {

@@ -23,6 +23,7 @@ public class PadUserInfo : MonoBehaviour
         EventBus.GetInstance().AddListener(EventDef.UPDATE_USER_COIN, OnUpdateCoin);
         EventBus.GetInstance().AddListener(EventDef.UPDATE_USER_MONEY, OnUpdateMoney);
         EventBus.GetInstance().AddListener(EventDef.UPDATE_MONEY_EXCHANGE_RATE, OnUpdateMoneyExchangeRate);
+        EventBus.GetInstance().AddListener(EventDef.WX_LOGIN_SUCCESS, OnLoginSuccess);
         EventBus.GetInstance().AddListener(EventDef.WX_LOGIN_FAIL, OnLoginFail);
 
         btnLoginWx.onClick.AddListener((() =>
@@ -41,7 +42,6 @@ public class PadUserInfo : MonoBehaviour
         EventBus.GetInstance().RemoveListener(EventDef.UPDATE_USER_COIN, OnUpdateCoin);
         EventBus.GetInstance().RemoveListener(EventDef.UPDATE_USER_MONEY, OnUpdateMoney);
         EventBus.GetInstance().RemoveListener(EventDef.UPDATE_MONEY_EXCHANGE_RATE, OnUpdateMoneyExchangeRate);
-        // This success listener is removed here but never added in OnEnable.
         EventBus.GetInstance().RemoveListener(EventDef.WX_LOGIN_SUCCESS, OnLoginSuccess);
         EventBus.GetInstance().RemoveListener(EventDef.WX_LOGIN_FAIL, OnLoginFail);
         btnLoginWx.onClick.RemoveAllListeners();

@@ -43,7 +43,7 @@ public class WithdrawalsRecordUI : MonoBehaviour
         {
             return;
         }
-        // The page advances even if the request fails or returns empty, so later drags skip ahead.
+        // The page advances even if the page returns empty; a failed page is rolled back.
         LoadCashRecord(++ uiPage);
     }
 
@@ -79,11 +79,14 @@ public class WithdrawalsRecordUI : MonoBehaviour
         RequestUtils.Request("pay/history", history, (res) =>
         {
             RenderCashRecordItems(res, page);
-            // On error the loading toast is never destroyed.
             Destroy(toastUI);
         }, (errCode, err) =>
         {
             Debug.Log("加载提现记录失败：" + err);
+            // The error toast takes the loading toast's place; the next drag asks for this page
+            // again.
+            GameCtrl.GetInstance().OpenToastUI("加载提现记录失败：" + err);
+            uiPage = page - 1;
         });
     }
 

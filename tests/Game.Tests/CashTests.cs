@@ -58,7 +58,8 @@ public class CashTests
     public void TooLittleGoldAndServerRefusalsShowTheirMessages()
     {
         Game.Start(setUp: () => { GameServer.Player.Gold = 30000; UnityBridge.IsLoggedIn = true; });
-        Game.Do(Withdraw, "wait 2");
+        // Taps before pay/info has answered do nothing.
+        Game.Do(Withdraw, "tap " + High + "btnCash", "tap " + Low + "btnCash", "wait 2");
 
         // Low: a tier above the balance is stopped on the client.
         Game.Do("tap " + Low + "objCashPad/objNormalCashList/item2/btnCash", "tap " + Low + "btnCash", "wait 1");
@@ -149,6 +150,11 @@ public class CashTests
         Assert.Equal(0, Rows("WithdrawalsRecordUI", "textRecordNum"));
         Assert.True(Program.Find("UI2Canvas/WithdrawalsRecordUI/textNoRecord").activeSelf);
         Assert.False(Program.Find("UI2Canvas/WithdrawalsRecordUI/objRecordListSV").activeSelf);
+
+        // A failed page shows its error in place of the loading toast.
+        UnityBridge.FailNext("pay/history");
+        Game.Do("tap UI2Canvas/WithdrawalsRecordUI/btnClose", "tap " + Low + "objCashPad/btnCashRecord", "wait 1");
+        Assert.Equal("加载提现记录失败：网络错误", Toast());
         Assert.Empty(UnityHost.Errors);
     }
 
@@ -164,6 +170,18 @@ public class CashTests
         string screen = Game.Do(Withdraw, "wait 2", "screen");
         Assert.Contains(Low + "objUserInfoPad/textCoin: 500", screen);
         Assert.Contains("coinBar/coinText: 500", screen);
+        Assert.Empty(UnityHost.Errors);
+    }
+
+    [Fact]
+    public void TiersHiddenOnOneOpenShowOnALaterOne()
+    {
+        Game.Start(setUp: () => GameServer.Player.PaidOnce.Add(1));
+        Assert.DoesNotContain("item2/textMoney", Game.Do(Withdraw, "wait 2", "screen"));
+        GameServer.Player.PaidOnce.Clear();
+        string screen = Game.Do("tap UI2Canvas/WithdrawUI/btnClose", Withdraw, "wait 2", "screen");
+        Assert.Contains(Low + "objCashPad/objNormalCashList/item2/textMoney: 5元", screen);
+        Assert.Contains(High + "objCashPad/objNormalCashList/item2/textMoney: 5.00元", screen);
         Assert.Empty(UnityHost.Errors);
     }
 }
