@@ -107,8 +107,8 @@ public class MedalTaskItem : MonoBehaviour
         this.btnReceive.transform.Find("coinIcon").GetComponent<Image>().sprite = coinS;
         btnReceive.GetComponent<Image>().sprite = spBgBtnReceive;
 
-        // The listener is added without clearing old ones first, so running Init again on a
-        // claimable item stacks listeners.
+        // Old listeners are cleared first, since Init runs again on each refresh.
+        btnReceive.onClick.RemoveAllListeners();
         btnReceive.onClick.AddListener(OnClickedReceive);
         btnReceive.gameObject.SetActive(true);
         btnReceive.enabled = true;

@@ -186,7 +186,7 @@ public class TaskSpecialUI : MonoBehaviour
                         }
                     }
                 },
-                error => { });
+                error => { GameCtrl.GetInstance().OpenToastUI(error); });
         }
     }
 

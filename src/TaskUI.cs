@@ -137,8 +137,8 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
             // "--open-task-panel--" event arrives.
             GameObject alertUI = GameCtrl.GetInstance().OpenToastUI("加载中...");
             HideTaskPanel(ms);
-            // This listener is added on every cache miss and never removed here, so repeated
-            // misses leave several handlers registered.
+            // A handler left by a load that failed is dropped first, so only this load's runs.
+            EventBus.GetInstance().RemoveAllListener("--open-task-panel--");
             EventBus.GetInstance().AddListener("--open-task-panel--", o =>
             {
                 ShowTaskPanel(ms);
@@ -218,6 +218,7 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
         medalTaskBtn.onClick.RemoveAllListeners();
         closeBtn.onClick.RemoveAllListeners();
         EventBus.GetInstance().RemoveListener(EventDef.LOAD_TASK_DATA_SUCCESS, OnLoadTaskDataSuccess);
+        EventBus.GetInstance().RemoveAllListener("--open-task-panel--");
         // The cached task data is cleared on close, so every reopen loads fresh data from the
         // server.
         TaskDataManager.GetInstance().ClearData();

@@ -100,6 +100,7 @@ public class TaskTests
         Assert.Equal(0, Game.Requests("game/medal/task/reward"));
         Game.Do("tap " + Medal + "medalTaskItemArray0/btnReceive", "wait 1", Ok, "tap " + Medal + "medalTaskItemArray1/btnReceive", "wait 1");
         Assert.Equal(1, Game.Requests("game/medal/task/info"));
+        Assert.Equal(2, Game.Requests("game/medal/task/reward"));
         Assert.Equal(2, p.MedalClaimed["merge2"]);
         Assert.Equal(500, p.Gold);
 
