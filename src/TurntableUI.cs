@@ -223,9 +223,8 @@ public class TurntableUI : MonoBehaviour
                 Debug.Log("--------------------redEMode i " + i);
             }
         }
-        // Random.Range(0, 1) with ints always returns 0, so idx equals redEMode % 3 and only slots
-        // 0 to 2 are reached.
-        int idx =  redEMode % 3  +  3 * UnityEngine.Random.Range(0, 1);
+        // Random.Range(0, 2) with ints returns 0 or 1, so idx is redEMode % 3 or that slot plus 3.
+        int idx =  redEMode % 3  +  3 * UnityEngine.Random.Range(0, 2);
 
         Debug.Log("--------------------idx " + idx);
         Debug.Log("--------------------redEMode " + redEMode);

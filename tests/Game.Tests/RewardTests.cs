@@ -28,13 +28,14 @@ public class RewardTests
     public void LuckyWheelDrawSpinsToTheEcpmSlotAndPaysTheReward()
     {
         Game.Start();
+        Random.InitState(1);
         Game.Do("tap " + Top + "topButtonGroup/turntableBtn", "wait 1");
         Assert.Contains(Wheel + "timerText: 点击按钮开始抽奖", Screen());
         Game.Do("tap " + Wheel + "btnLottery", "wait 5");
         // the ad first, then the draw with the ad's ecpm
         Assert.True(UnityBridge.Calls.FindIndex(c => c.Method == "showReward") < UnityBridge.Calls.FindIndex(c => c.Route == "task/wheel/lottery"));
         Assert.Contains("\"ecpm\":50", UnityBridge.Calls.Last(c => c.Route == "task/wheel/lottery").Args);
-        // ecpm 50 lies in the second range of ecpm_conf: slot 1, 60 degrees, reward 100
+        // ecpm 50 lies in the second range of ecpm_conf: slot 1 or 4 (seed 1 gives 1), 60 degrees, reward 100
         var plate = GameCtrl.GetInstance().luckyTurntableUI.GetComponent<TurntableUI>().objTurntablePlate.transform;
         Assert.Equal(60f, Mathf.Round(plate.localRotation.eulerAngles.z));
         string screen = Screen();
