@@ -19,13 +19,11 @@ public class PadSignIn : MonoBehaviour
         for (int i = 0; i < objSignInList.transform.childCount; i++)
         {
             var signInItem = objSignInList.transform.GetChild(i);
-            // This returns from Init, not just the loop, so only the first surplus child is hidden
-            // and the button is never set up when the data has fewer entries than there are
-            // children.
+            // Children beyond the data are hidden; the button is still set up below.
             if (i >= signInData.Count)
             {
                 signInItem.gameObject.SetActive(false);
-                return;
+                continue;
             }
 
             var itemData = signInData[i];

@@ -38,6 +38,7 @@ public class ShareImage : MonoBehaviour
             // Avatar is scaled to 100x100 and stamped at pixel (61, 67) from the bottom-left; the
             // background must be at least 161x167 or SetPixels32 fails.
             newTex.SetPixels32(61, 67, 100, 100, avatar.GetPixels32());
+            Destroy(avatar);
         }
         // 插入二维码
         if (imgQrcode.sprite != null && imgQrcode.sprite.texture != null)
@@ -45,10 +46,12 @@ public class ShareImage : MonoBehaviour
             Texture2D qrcode = TextureUtils.ScaleTexture(imgQrcode.sprite.texture, 100, 100);
             // QR code is stamped at (560, 67), so the background must be at least 660 pixels wide.
             newTex.SetPixels32(560, 67, 100, 100, qrcode.GetPixels32());
+            Destroy(qrcode);
         }
         newTex.Apply();
 
         byte[] bytes = newTex.EncodeToJPG();
+        Destroy(newTex);
         System.IO.File.WriteAllBytes(path, bytes);
     }
 }

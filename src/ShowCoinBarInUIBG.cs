@@ -22,9 +22,11 @@ public class ShowCoinBarInUIBG : MonoBehaviour
 
             this.coinBar = Instantiate(GameMain.GetInstance().coinBar, transform.GetChild(0), true).GetComponent<CoinBar>();
         }
-        // The withdraw handler and event listener are added on every enable, so on an approved
-        // build, where OnDisable removes nothing, they pile up across enables.
+        // The withdraw handler and event listener are added on every enable; old ones are removed
+        // first, since on an approved build OnDisable removes nothing.
+        this.coinBar.withdrawBtn.onClick.RemoveAllListeners();
         this.coinBar.withdrawBtn.onClick.AddListener(OnClickWithdrawBtn);
+        EventBus.GetInstance().RemoveListener(EventDef.REFRESH_COIN_NUM, RefreshCoinNum);
         EventBus.GetInstance().AddListener(EventDef.REFRESH_COIN_NUM, RefreshCoinNum);
         // Emitting the current balance at once fills in the new or reused bar without waiting for
         // the next change.
