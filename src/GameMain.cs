@@ -1456,6 +1456,7 @@ public class GameMain : MonoBehaviour
         (code, error) =>
         {
             Debug.LogError(error);
+            LeanTween.delayedCall(5, () => LoadClientConfig(onComplete));
         });
     }
 

@@ -29,11 +29,14 @@ public class StartTests
     }
 
     [Fact]
-    public void ConfigErrorKeepsTheLoadingScreenAndGameInfoErrorRetries()
+    public void ConfigErrorAndGameInfoErrorRetry()
     {
-        Game.Start(setUp: () => UnityBridge.FailNext("client/conf"));
+        Game.Start(seconds: 1, setUp: () => UnityBridge.FailNext("client/conf"));
         Assert.True(GameCtrl.GetInstance().loadingUI.activeSelf);
         Assert.Equal(0, Game.Requests("game/info"));
+        UnityHost.Run(6);
+        Assert.Equal(2, Game.Requests("client/conf"));
+        Assert.False(GameCtrl.GetInstance().loadingUI.activeSelf);
 
         Game.Start(seconds: 1, setUp: () => UnityBridge.FailNext("game/info"));
         Assert.Equal(1, Game.Requests("game/info"));
