@@ -138,7 +138,7 @@ public class EffectsManager : MonoBehaviour
         //预设实例化为temp
         GameObject temp = GameObject.Instantiate(continueMergeTextPrf, GameMain.GetInstance().effectCanvas.transform, false);
         //创建临时变量v3 获取预设的3D坐标 修改获取到的xy z坐标
-        Vector3 v3 = GameMain.GetInstance().effectCanvas.transform.TransformPoint(GameMain.GetInstance().desktop.innerBoundary.lien.transform.position) + Vector3.up;
+        Vector3 v3 = GameMain.GetInstance().effectCanvas.transform.InverseTransformPoint(GameMain.GetInstance().desktop.innerBoundary.lien.transform.position) + Vector3.up;
         // x is replaced outright by a random value, so only y keeps the boundary line's height,
         // jittered by up to 100 units.
         v3.x = Random.Range(-400f, 400f);
@@ -175,7 +175,7 @@ public class EffectsManager : MonoBehaviour
         //预设实例化为temp
         GameObject temp = GameObject.Instantiate(continueMergeTextPrf, GameMain.GetInstance().effectCanvas.transform, false);
         //创建临时变量v3 获取预设的3D坐标 修改获取到的xy z坐标
-        Vector3 v3 = GameMain.GetInstance().effectCanvas.transform.TransformPoint(GameMain.GetInstance().desktop.innerBoundary.lien.transform.position) + Vector3.up;
+        Vector3 v3 = GameMain.GetInstance().effectCanvas.transform.InverseTransformPoint(GameMain.GetInstance().desktop.innerBoundary.lien.transform.position) + Vector3.up;
         v3.x = Random.Range(-400f, 400f);
         v3.y = v3.y + Random.Range(-100f, 100f);
         v3.z = 0;

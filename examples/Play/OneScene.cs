@@ -20,6 +20,7 @@ public static class OneScene
     {
         Transform desktopGroup = GameObject.Find("DesktopCanvas").transform.Find("desktopGroup");
         desktopGroup.parent.position = new Vector3(540, 960, 0);
+        GameObject.Find("EffectCanvas").transform.position = new Vector3(540, 960, 0);
         desktopGroup.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, 1920);
         Transform ui2 = GameObject.Find("UI2Canvas").transform;
         foreach (string panel in Panels)

@@ -234,4 +234,16 @@ public class PlayTests
         Assert.DoesNotContain(12, carried.Values);
         Assert.Equal(20 - carried.Count, main.BallHasNum);
     }
+
+    [Fact]
+    public void AComboShowsItsTextAtTheBoundaryLine()
+    {
+        Game.Start();
+        GameMain main = Load(1, (1, 0, 100), (2, 0, 250));
+        Game.Do(FireUp);
+        Assert.Contains("EffectCanvas/continueMergeTextPrf(Clone): 不错", Game.Do("wait 1", "screen"));
+        Transform text = main.effectCanvas.transform.Cast<Transform>().First(t => t.name == "continueMergeTextPrf(Clone)");
+        // The boundary line lies 700 below the screen's centre; the text is put within 100 of it.
+        Assert.InRange(text.localPosition.y, -800, -600);
+    }
 }
