@@ -308,7 +308,7 @@ public class Ball : MonoBehaviour
                     numText.text = "<size="+front+">" + ss[0] + "</size>\n<size=" + back + ">" + ss[1] + "</size>";
                 }
                 
-                numText.gameObject.SetActive(true);
+                numText.gameObject.SetActive(Constant.GameModeState == Constant.GameMode.twod);
             }
         });
 

@@ -425,8 +425,12 @@ public static class Constant
                     break;
             }
             // The remainder is reparsed as an int, so zeros right after the leading digit are
-            // dropped before the next call.
-            str = str + NumberToChinese(int.Parse(numStr.Substring(1, numStr.Length - 1)));
+            // dropped before the next call; a zero remainder (10, 20, 100) adds nothing.
+            int rest = int.Parse(numStr.Substring(1, numStr.Length - 1));
+            if (rest > 0)
+            {
+                str = str + NumberToChinese(rest);
+            }
         }
         return str;
     }

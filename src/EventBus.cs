@@ -34,13 +34,14 @@ public class EventBus
     public void EmitOnce(string eventName, object eventData = null) {
         if (_dic.ContainsKey(eventName))
         {
-            _dic[eventName].ForEach((Action<object> x) => {
+            // The listeners are taken out before they run, so one may remove itself or add a
+            // listener for this event (kept for the next emit) while it is being emitted.
+            List<Action<object>> listeners = _dic[eventName];
+            RemoveAllListener(eventName);
+            listeners.ForEach((Action<object> x) => {
                 if(x != null) 
                     x(eventData);
             });
-            // Listeners are dropped only after all have run, including any added for this event
-            // during the emit.
-            RemoveAllListener(eventName);
         }
     }
 

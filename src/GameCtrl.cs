@@ -583,13 +583,11 @@ public class GameCtrl : MonoBehaviour
 
     /// <summary>
     /// ReceiveUI and ReceiveUIFlyBox live on the same object. The plain ReceiveUI script is
-    /// disabled so only the fly-box variant drives the panel.
+    /// disabled so only the fly-box variant drives the panel; OpenReceiveUI switches them back.
     /// </summary>
     public void OpenReceiveUIFlyBox(ReceiveUIFlyBox.UIParams uiParams,bool showFlowAd = true)
     {
         Debug.Log("---------------------OpenReceiveUIFlyBox  ");
-        // OpenReceiveUI does not re-enable ReceiveUI or disable ReceiveUIFlyBox, so the enabled
-        // states set here persist into later openings of the receive panel.
         receiveUI.GetComponent<ReceiveUI>().enabled = false;
         receiveUI.GetComponent<ReceiveUIFlyBox>().enabled = true;
         receiveUI.GetComponent<ReceiveUIFlyBox>().Init(uiParams);
@@ -600,6 +598,8 @@ public class GameCtrl : MonoBehaviour
     }
     public void OpenReceiveUI(JSONObject jo, string uiType)
     {
+        receiveUI.GetComponent<ReceiveUI>().enabled = true;
+        receiveUI.GetComponent<ReceiveUIFlyBox>().enabled = false;
         receiveUI.GetComponent<ReceiveUI>().Init(jo, uiType);
         receiveUI.gameObject.SetActive(true);
         GameMain.GetInstance().PauseAllBallMove();

@@ -20,7 +20,7 @@ public class InnerBoundary : MonoBehaviour
             if(tempBall.rigidBody.velocity.y < 0.5f)
             { 
                 tempBall = collision.gameObject.GetComponent<Ball>();
-                tempBall.rigidBody.AddRelativeForce(Vector2.up);
+                tempBall.rigidBody.AddForce(Vector2.up);
             }
         }
     }
