@@ -61,10 +61,9 @@ public class BuyPropUI : MonoBehaviour
         for(int i = 0; i < uIParamsA.Length; i++) {
             UIParams param = uIParamsA[i];
             priceTextA[i].text = param.price.ToString();
-            // Button background index comes from whether coin tries are 0; the ad button uses the
-            // coin count too.
+            // Button background index comes from whether that button's tries are 0.
             coinRewardBtnA[i].GetComponent<Image>().sprite = btnBgSA[Constant.BoolToInt(param.coinRewardTimes == 0)];
-            aDRewardBtnA[i].GetComponent<Image>().sprite = btnBgSA[Constant.BoolToInt(param.coinRewardTimes == 0)];
+            aDRewardBtnA[i].GetComponent<Image>().sprite = btnBgSA[Constant.BoolToInt(param.aDRewardTimes == 0)];
             coinRewardBtnInfoTextA[i].text = "数量：+" + param.coinRewardPropNum;
             aDRewardBtnInfoTextA[i].text = "数量：+" + param.aDRewardPropNum;
             // The ad option is shown only in normal mode and when isApprove is false.
@@ -120,6 +119,7 @@ public class BuyPropUI : MonoBehaviour
             SentManager.GetInstance().ADVideo(new JSONObject(), (JSONObject res) => {
                 SendBuyProp(jo, isAD, propIndex);
             }, (string error) => {
+                GameCtrl.GetInstance().OpenToastUI("购买道具失败：" + error);
             });
 
         } else {

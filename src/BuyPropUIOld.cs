@@ -58,7 +58,7 @@ public class BuyPropUIOld : MonoBehaviour
         propSIcon1.sprite = propSSA[uIParams.propMode.GetHashCode()];
         propSIcon2.sprite = propSSA[uIParams.propMode.GetHashCode()];
         coinRewardBtn.GetComponent<Image>().sprite = btnBgSA[Constant.BoolToInt(uIParams.coinRewardTimes == 0)];
-        aDRewardBtn.GetComponent<Image>().sprite = btnBgSA[Constant.BoolToInt(uIParams.coinRewardTimes == 0)];
+        aDRewardBtn.GetComponent<Image>().sprite = btnBgSA[Constant.BoolToInt(uIParams.aDRewardTimes == 0)];
         // Resizes images after their sprites change, since the sprites may differ in size.
         titleImage.SetNativeSize();
         propIcon.SetNativeSize();

@@ -892,11 +892,10 @@ public static class Constant
     public static string ToFixedFloor(float num, int digits)
     {
         // Floor rounds negatives away from zero: -1.234 with 2 digits gives -1.24. The F format
-        // then prints the culture's default decimal count, two in invariant culture, whatever
-        // digits is.
+        // then prints digits decimals.
         int up = (int)Math.Pow(10, digits);
         double allnum = Math.Floor(num * up) / up;
-        return string.Format("{0:F}", allnum); ;
+        return string.Format("{0:F" + digits + "}", allnum); ;
     }
     #endregion
     #region unix2Str方法

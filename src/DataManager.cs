@@ -84,8 +84,10 @@ public class DataManager {
         {
             InsterAdConfig = null;
         }
-        // After this the unit and merge-string getters fail until LoadAllGameData runs again.
+        // After this the unit and merge-string getters fail until LoadAllGameData runs again, and
+        // the next GetInstance loads the errorData table again.
         gameData = null;
+        instance = null;
         RankingDataManager.GetInstance().ClearAllRankingData();
         GC.Collect();
     }

@@ -69,8 +69,8 @@ public class FailUI : MonoBehaviour
         jo.AddField("revive_times", reviveTimes);
         //发送广告完成
         SentManager.GetInstance().ADVideo(new JSONObject(), (JSONObject adData) => {
-            // The revive request goes out only after the ad finishes; failures of either step are
-            // silent.
+            // The revive request goes out only after the ad finishes; a failure of either step shows
+            // its message.
             RequestUtils.Request("game/stage/base/revive", jo,
             (JSONObject res) => {
                 Debug.Log("--------------------------------------OnClickReviveBtn res " + res);
@@ -80,8 +80,10 @@ public class FailUI : MonoBehaviour
                 SentManager.GetInstance().CheckShowInsterAd(DataManager.InsterAdConfig.revive_ad_delay, DataManager.InsterAdConfig.revive_ad_rate, "revive_ad");
             }, (int code, string msg) => {
                 //服务器更新导致的
+                GameCtrl.GetInstance().OpenToastUI(msg);
             });
         }, (string error) => {
+            GameCtrl.GetInstance().OpenToastUI(error);
         });
     }
 
@@ -98,6 +100,7 @@ public class FailUI : MonoBehaviour
                 GameCtrl.GetInstance().CloseAllSomeUI();
             }, (int code, string msg) => {
                 //服务器更新导致的
+                GameCtrl.GetInstance().OpenToastUI(msg);
             });
             return;
         }

@@ -133,10 +133,12 @@ public class FlyBoxUI : MonoBehaviour
         if (crtSpeedUpTime < speedUpTime) {
             // When the boost ends mid-frame, the frame is split: the remaining boost time moves up
             // and the overshoot moves down, so no time is lost. E.g. 0.25 elapsed of 0.3 with a
-            // 0.1 frame gives 0.05 up and 0.05 down.
+            // 0.1 frame gives 0.05 up and 0.05 down; a car that reached the end stays there.
             if (crtSpeedUpTime + Time.deltaTime > speedUpTime) {
                 CarMoveUp(speedUpTime - crtSpeedUpTime);
-                CarMoveDown(crtSpeedUpTime + Time.deltaTime - speedUpTime);
+                if (isRunning) {
+                    CarMoveDown(crtSpeedUpTime + Time.deltaTime - speedUpTime);
+                }
             } else {
                 CarMoveUp(Time.deltaTime);
             }

@@ -244,7 +244,7 @@ public class GameCtrl : MonoBehaviour
     {//大星
         //是0则是没有通关，用默认图片
         if (rate == 0)
-            return rateImageHSA[0];
+            return rateImageLSA[0];
         // A rate of 1 picks index 0. Rates are expected to run from 1 up to the array length, and
         // a negative rate throws.
         return rateImageLSA[rate - 1];

@@ -1535,13 +1535,14 @@ public class GameMain : MonoBehaviour
 		GAME_STATE = GameState.STOP;
 		SentManager.GetInstance().StopSendHeart();
 		Debug.LogError("-------------------------GameAbnormal-游戏异常 "+ msg+ "  dTime "+dTime);
+		string cause = msg;
 
 		if (dTime > 0)
 		{
 			msg = "网络连接超时,请检查网络后重试。 dTime "+dTime;
 			if (Debug.isDebugBuild)
 			{
-				msg = msg + "msg: " + msg;
+				msg = msg + "msg: " + cause;
 			}
 			GameCtrl.GetInstance().OpenToastUI(msg, "");
 			GameCtrl.GetInstance().OpenErrorInfoUI(msg);
@@ -1551,7 +1552,7 @@ public class GameMain : MonoBehaviour
 		msg = "网络不稳定,请检查网络后重试。";
 		if (Debug.isDebugBuild)
 		{
-			msg = msg + msg;
+			msg = msg + cause;
 		}
 		GameCtrl.GetInstance().OpenToastUI(msg, "");
 		GameCtrl.GetInstance().OpenErrorInfoUI(msg);

@@ -39,9 +39,8 @@ public class Launcher : MonoBehaviour
         }
 
         ray2d.origin = transform.position;
-        ray2d.direction = pointer.transform.up;
-        // Measures the aim line along the pointer's current direction, before the new rotation
-        // below is applied, so the length lags one call behind.
+        // Measures the aim line along the new direction, the one the rotation below gives the pointer.
+        ray2d.direction = velocity;
         info = Physics2D.Raycast(ray2d.origin, ray2d.direction, 2000f, LayerMask.GetMask("BallAndWall"));
         
         ///設置射線長度

@@ -54,10 +54,10 @@ public class ReadyUI : MonoBehaviour
     public void OnClickStartGameBtn()
     {
         JSONObject jo = new JSONObject();
-        jo.AddField("start_ts", Constant.GetServerTimeStamp().ToString());
-        // The signature takes a second server timestamp call. The two calls must return the same
-        // value for the signature to match start_ts.
-        jo.AddField("sign", Constant.UserMd5(Constant.GetServerTimeStamp().ToString() + "time_race"));
+        // The signature is made from the same timestamp as start_ts.
+        string startTs = Constant.GetServerTimeStamp().ToString();
+        jo.AddField("start_ts", startTs);
+        jo.AddField("sign", Constant.UserMd5(startTs + "time_race"));
         RequestUtils.Request("game/race/start", jo,
             res =>
             {

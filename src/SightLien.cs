@@ -14,10 +14,10 @@ public class SightLien : MonoBehaviour
     public void SetLength(float l)
     {
         // Short by one ball diameter so the line stops at the edge of the ball it hits; a hit
-        // closer than 150 gives a negative height.
+        // closer than 150 gives no line.
         l -= 150f; //數值定義為球的直徑，讓射線看起來不進到球裡
         v.x = width;
-        v.y = l;
+        v.y = Mathf.Max(l, 0f);
         rTran.sizeDelta = v;
     }
 
