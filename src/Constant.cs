@@ -425,8 +425,12 @@ public static class Constant
                     break;
             }
             // The remainder is reparsed as an int, so zeros right after the leading digit are
-            // dropped before the next call.
-            str = str + NumberToChinese(int.Parse(numStr.Substring(1, numStr.Length - 1)));
+            // dropped before the next call; a zero remainder (10, 20, 100) adds nothing.
+            int rest = int.Parse(numStr.Substring(1, numStr.Length - 1));
+            if (rest > 0)
+            {
+                str = str + NumberToChinese(rest);
+            }
         }
         return str;
     }
@@ -888,11 +892,10 @@ public static class Constant
     public static string ToFixedFloor(float num, int digits)
     {
         // Floor rounds negatives away from zero: -1.234 with 2 digits gives -1.24. The F format
-        // then prints the culture's default decimal count, two in invariant culture, whatever
-        // digits is.
+        // then prints digits decimals.
         int up = (int)Math.Pow(10, digits);
         double allnum = Math.Floor(num * up) / up;
-        return string.Format("{0:F}", allnum); ;
+        return string.Format("{0:F" + digits + "}", allnum); ;
     }
     #endregion
     #region unix2Str方法

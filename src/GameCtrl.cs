@@ -244,7 +244,7 @@ public class GameCtrl : MonoBehaviour
     {//大星
         //是0则是没有通关，用默认图片
         if (rate == 0)
-            return rateImageHSA[0];
+            return rateImageLSA[0];
         // A rate of 1 picks index 0. Rates are expected to run from 1 up to the array length, and
         // a negative rate throws.
         return rateImageLSA[rate - 1];
@@ -583,13 +583,11 @@ public class GameCtrl : MonoBehaviour
 
     /// <summary>
     /// ReceiveUI and ReceiveUIFlyBox live on the same object. The plain ReceiveUI script is
-    /// disabled so only the fly-box variant drives the panel.
+    /// disabled so only the fly-box variant drives the panel; OpenReceiveUI switches them back.
     /// </summary>
     public void OpenReceiveUIFlyBox(ReceiveUIFlyBox.UIParams uiParams,bool showFlowAd = true)
     {
         Debug.Log("---------------------OpenReceiveUIFlyBox  ");
-        // OpenReceiveUI does not re-enable ReceiveUI or disable ReceiveUIFlyBox, so the enabled
-        // states set here persist into later openings of the receive panel.
         receiveUI.GetComponent<ReceiveUI>().enabled = false;
         receiveUI.GetComponent<ReceiveUIFlyBox>().enabled = true;
         receiveUI.GetComponent<ReceiveUIFlyBox>().Init(uiParams);
@@ -600,6 +598,8 @@ public class GameCtrl : MonoBehaviour
     }
     public void OpenReceiveUI(JSONObject jo, string uiType)
     {
+        receiveUI.GetComponent<ReceiveUI>().enabled = true;
+        receiveUI.GetComponent<ReceiveUIFlyBox>().enabled = false;
         receiveUI.GetComponent<ReceiveUI>().Init(jo, uiType);
         receiveUI.gameObject.SetActive(true);
         GameMain.GetInstance().PauseAllBallMove();
