@@ -47,8 +47,8 @@ public class RestartUI : MonoBehaviour
                     RunRestartGame();
                 } else {
                     RunRestartGame();
-                    // Each non-approved restart adds another listener on the same event, and
-                    // nothing here removes them.
+                    // Each non-approved restart adds a listener on this event; GameMain.InitMap emits it
+                    // with EmitOnce, which drops it once it has run.
                     EventBus.GetInstance().AddListener("--restart-game-show-full-video-ad--", o => 
                     {
                         SentManager.GetInstance().ShowFullVideoAd(new JSONObject(), ()=> {
