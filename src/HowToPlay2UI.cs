@@ -40,6 +40,7 @@ public class HowToPlay2UI : MonoBehaviour
         // In Help mode there is no close button, so the only way out is the start button on the
         // last page.
         btnClose.gameObject.SetActive(UI_STATE == UIState.Normal);
+        page = 1;
         InitPage(1);
     }
 

@@ -148,4 +148,18 @@ public class TutorialTests
         Assert.Equal(0, Game.Requests("game/tutorial/finish"));
         Assert.Empty(UnityHost.Errors);
     }
+
+    [Fact]
+    public void HelpFromTheSettingsOpensAgainOnItsFirstPage()
+    {
+        Game.Start();
+        HowToPlay2UI help = GameCtrl.GetInstance().howToPlay2UI.GetComponent<HowToPlay2UI>();
+        Game.Do("tap UICanvas/menu/topGroup/topGameInfo/settingBtn", "wait 0.5", "tap UI2Canvas/SettingUI/aboutBtn", "wait 0.5");
+        Game.Do("tap " + H2 + "nextBtn", "tap " + H2 + "nextBtn", "tap " + H2 + "btnClose", "tap UI2Canvas/SettingUI/aboutBtn", "wait 0.5");
+        Assert.Same(help.videoPlayerA[0].texture, help.rawImage.texture);
+        Game.Do("tap " + H2 + "nextBtn", "wait 0.5");
+        Assert.Same(help.titleImageSA[1], help.titleImage.sprite);
+        Assert.Same(help.videoPlayerA[1].texture, help.rawImage.texture);
+        Assert.Empty(UnityHost.Errors);
+    }
 }
