@@ -3,7 +3,8 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 
 /// <summary>
-/// Checks once a second for the next UTC midnight and then refreshes the daily pool.
+/// Checks once a second whether the server clock, in local time, has reached the next midnight and
+/// then refreshes the daily pool.
 /// </summary>
 public class PoolGoldManager : MonoBehaviour
 {
@@ -13,11 +14,11 @@ public class PoolGoldManager : MonoBehaviour
         return instance;
     }
 
-    private DateTime targetDT;
+    private DateTime targetDT = DateTime.MaxValue;
 
     void Start()
     {
-        // Needs InitTime to run first; until then targetDT is the default value and never matches.
+        // Needs InitTime to run first; until then targetDT is DateTime.MaxValue and is never reached.
         InvokeRepeating("CheckTime", -1, 1f);
     }
 
@@ -47,10 +48,11 @@ public class PoolGoldManager : MonoBehaviour
         long unixTime = Constant.GetServerTimeStamp();
         DateTime dt = Constant.TimeStampToDateTime(unixTime.ToString(), DateTimeKind.Utc);
 
-        // Exact equality, so it only fires if a check lands on the same second as the timestamp.
-        // targetDT is not moved forward here.
-        if ( targetDT.Equals( dt ) )
+        // A check that misses the exact second still fires, and targetDT moves on to the next
+        // midnight so each later day is refreshed once.
+        if ( dt >= targetDT )
         {
+            InitTime(dt);
             PoolGoldToYesterDay();
         }
     }

@@ -122,6 +122,13 @@ public class RewardTests
         Assert.True(Game.Requests("game/base/heart") > hearts);
         Assert.Contains(Pool + "poolGoldText: 300/3000", Screen());
         Assert.Contains("更新成功", Screen());
+
+        // the next midnight opens it again, also when no check lands on its first second
+        Game.Do("tap " + Pool + "closeBtn");
+        GameServer.ToNextMidnight();
+        Constant.serverTSSub = GameServer.Now + 3 - Constant.GetTimeStamp();
+        Game.Do("wait 2");
+        Assert.True(Open("PoolGoldUI"));
         Assert.Empty(UnityHost.Errors);
     }
 
