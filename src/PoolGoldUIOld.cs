@@ -35,8 +35,7 @@ public class PoolGoldUIOld : MonoBehaviour
     }
 
     /// <summary>
-    /// The mode-specific texts are set first and then all six texts are overwritten with
-    /// todayPoolGold, so the final display shows only that number.
+    /// Sets the texts of the mode given in the params.
     /// </summary>
     public void Init(UIParams m_uiParams)
     {
@@ -53,13 +52,6 @@ public class PoolGoldUIOld : MonoBehaviour
             default:
                 break;
         }
-
-        titleText.text = uiParams.todayPoolGold.ToString();
-        poolGoldText.text = uiParams.todayPoolGold.ToString();
-        rmbText.text = uiParams.todayPoolGold.ToString();
-        infoText.text = uiParams.todayPoolGold.ToString();
-        btnRewardText.text = uiParams.todayPoolGold.ToString();
-        btnInfoText.text = uiParams.todayPoolGold.ToString();
     }
 
     private void InitTodayUI()
