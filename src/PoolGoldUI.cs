@@ -66,7 +66,7 @@ public class PoolGoldUI : MonoBehaviour
 
     private void SendReward()
     {
-        // Failures are silently ignored; the popup stays open and nothing is refreshed.
+        // A failure shows the server's message; the popup stays open and nothing is refreshed.
         RequestUtils.Request("game/poolgold/receive", new JSONObject(), (res) =>
         {
             // The popup is closed before RefreshUI runs, so the refresh only updates the hidden
@@ -95,6 +95,7 @@ public class PoolGoldUI : MonoBehaviour
             GameCtrl.GetInstance().OpenReceiveCompleteUI(rewardInfo);
         }, (code, msg) =>
         {
+            GameCtrl.GetInstance().OpenToastUI(msg);
         });
     }
 
@@ -126,6 +127,7 @@ public class PoolGoldUI : MonoBehaviour
                 RefreshUI(res);
             }, (code, msg) =>
             {
+                GameCtrl.GetInstance().OpenToastUI(msg);
             });
         }, (error) =>
         {
@@ -202,6 +204,8 @@ public class PoolGoldUI : MonoBehaviour
             }
         }, (code, msg) =>
         {
+            GameCtrl.GetInstance().OpenToastUI(msg);
+            GameCtrl.GetInstance().ClosePoolGoldUI();
         });
     }
 
