@@ -103,7 +103,7 @@ public class RankingGoldRecordUI : MonoBehaviour
         }
 
         // The loading toast is opened only for the first page; later pages reuse it, and it is
-        // destroyed when an empty page ends the chain or a request fails.
+        // destroyed when an empty page or an empty response ends the chain or a request fails.
         if(page == 1)
         {
             toastUI = GameCtrl.GetInstance().OpenToastUI("加载中...", "");
@@ -116,7 +116,7 @@ public class RankingGoldRecordUI : MonoBehaviour
 
         RequestUtils.Request(url, param, (JSONObject res) =>
         {
-            if (res != null && !res.IsNull)
+            if (res != null && !res.IsNull && res["items"] != null)
             {
                 //render
                 RenderGoldRecordItems(res, page, _menuStatus, objList, _itemCount);
@@ -143,8 +143,8 @@ public class RankingGoldRecordUI : MonoBehaviour
             }
             else
             {
-                // A null response ends the chain without destroying the toast.
                 RenderGoldRecordItems(null, page, _menuStatus, objList, _itemCount);
+                Destroy(toastUI);
             }
 
         },(int errCode, string err) =>
@@ -161,9 +161,9 @@ public class RankingGoldRecordUI : MonoBehaviour
         Debug.Log("RenderGoldRecordItems, objList: " + objList.name);
 
         Debug.Log("-----------------RenderGoldRecordItems data   " + items);
-        // Empty data, or an empty first page, goes to RenderEnd to trim rows and possibly show the
-        // no-record text.
-        if (items == null || items.IsNull || (items["items"].Count == 0 && page == 1))
+        // Empty data, or an empty page, goes to RenderEnd to trim rows left from an earlier opening
+        // and possibly show the no-record text.
+        if (items == null || items.IsNull || items["items"].Count == 0)
         {
             RenderEnd(_menuStatus, _itemCount, objList);
             return;

@@ -25,6 +25,7 @@ namespace com.evvotro.brigde
         public static bool IsLoggedIn;
         public static bool AdCompletes = true, ActiveAppAdPermission = true;
         static readonly Dictionary<string, string> failNext = new Dictionary<string, string>();
+        static readonly HashSet<string> emptyNext = new HashSet<string>();
         static readonly List<(int frame, string json)> replies = new List<(int, string)>();
         static int frame, wallFrame = -1;
         static readonly JsonSerializerOptions Opts = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -37,6 +38,9 @@ namespace com.evvotro.brigde
 
         /// <summary>The next postMessage of this route or action (or taskJump) answers {"handler":h,"error":msg} once.</summary>
         public static void FailNext(string routeOrAction, string msg = "网络错误") => failNext[routeOrAction] = msg;
+
+        /// <summary>The next request of this route answers {"code":0,"msg":"","data":{}} once.</summary>
+        public static void EmptyNext(string route) => emptyNext.Add(route);
 
         public static object CallStatic(string method, object[] args)
         {
@@ -98,7 +102,7 @@ namespace com.evvotro.brigde
             switch (action)
             {
                 case "requestNet":
-                    data = GameServer.Handle(route, p as JsonObject);
+                    data = emptyNext.Remove(route) ? new JsonObject { ["code"] = 0, ["msg"] = "", ["data"] = new JsonObject() } : GameServer.Handle(route, p as JsonObject);
                     break;
                 case "showReward":
                 case "showFullVideoAd":
@@ -165,6 +169,7 @@ namespace com.evvotro.brigde
             AdCompletes = true;
             ActiveAppAdPermission = true;
             failNext.Clear();
+            emptyNext.Clear();
             replies.Clear();
             frame = 0;
             wallFrame = -1;
