@@ -73,8 +73,6 @@ public class HowToPlayUI : MonoBehaviour
     {
         btnClose.onClick.AddListener(OnClickedBtnClose);
         btnOk.onClick.AddListener(OnClickedBtnOk);
-        // This lambda is added on every enable but OnDisable never removes it, so each reopen adds
-        // one more listener. Each one writes the same pref.
         isNotRemindHowToPlay.onValueChanged.AddListener((bool b) =>
         {
             OnIsNotRemindHowToPlayChange(b);
@@ -85,6 +83,7 @@ public class HowToPlayUI : MonoBehaviour
     {
         btnClose.onClick.RemoveAllListeners();
         btnOk.onClick.RemoveAllListeners();
+        isNotRemindHowToPlay.onValueChanged.RemoveAllListeners();
     }
 
     private void OnIsNotRemindHowToPlayChange(bool isOn)

@@ -288,18 +288,6 @@ public class RankingDataManager
         }, (errorCode, err) => {
             Debug.Log("加载任务数据失败：" + err);
             ClearRankingData(ds, ms);
-            // Besides the requested board, a failure also drops that day's time-race board.
-            switch (ds)
-            {
-                case RankingListUI.DayStatus.TODAY:
-                    _rankingTodayData = null;
-                    break;
-                case RankingListUI.DayStatus.YESTERDAY:
-                    _rankingYesterdayData = null;
-                    break;
-                default:
-                    break;
-            }
         });
     }
 }

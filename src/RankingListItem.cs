@@ -119,7 +119,7 @@ public class RankingListItem : MonoBehaviour
         switch (dayStatus)
         {
             case RankingListUI.DayStatus.TODAY:
-                praiseBtn.enabled = true;
+                praiseBtn.enabled = !itemData["is_praise"].b;
                 praiseBtn.gameObject.SetActive(true);
                 praiseText.gameObject.SetActive(true);
                 break;

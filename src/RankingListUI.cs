@@ -729,8 +729,8 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
 
     private void OnDisable()
     {
-        // All listeners are removed, including the about buttons' delegates not covered here,
-        // since they are added again on each enable.
+        // All listeners are removed, including the about buttons' delegates, since they are added
+        // again on each enable.
         myListDownBtn.onClick.RemoveAllListeners();
         myListUpBtn.onClick.RemoveAllListeners();
         rankingGoldRecordBtn.onClick.RemoveAllListeners();
@@ -742,6 +742,9 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
         closeBtn.onClick.RemoveAllListeners();
 
         startTimeGameBtn.onClick.RemoveAllListeners();
+
+        timeGameAboutBtn.onClick.RemoveAllListeners();
+        advanceListAboutBtn.onClick.RemoveAllListeners();
 
         timeGameMyPanel.scrollRect.onValueChanged.RemoveAllListeners();
         timeGameBestPanel.scrollRect.onValueChanged.RemoveAllListeners();
@@ -951,8 +954,11 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
                     else
                     {
                         // The whole response is handed to the data manager once per row of the
-                        // loop, not once per page.
-                        RankingDataManager.GetInstance().AddRankingData(dayStatus, menuStatus, res);
+                        // loop, not once per page; a board that a failed load left empty stays so.
+                        if (RankingDataManager.GetInstance().GetRankingData(dayStatus, menuStatus) != null)
+                        {
+                            RankingDataManager.GetInstance().AddRankingData(dayStatus, menuStatus, res);
+                        }
                         Instantiate(rankingListItemPrf, panel.listContent.transform).GetComponent<RankingListItem>().Init(res["ranks"][i], dayStatus, this);
                     }
                 }
@@ -965,7 +971,7 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
 
         }, (int code, string msg) =>
         {
-
+            GameCtrl.GetInstance().OpenToastUI(msg, "");
         }
         );
     }

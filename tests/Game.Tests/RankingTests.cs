@@ -82,13 +82,17 @@ public class RankingTests
         Assert.Contains(R + "userInfoBar/praiseText: 1", s);
         Assert.Contains("coinBar/coinText: 30", s);
 
-        Game.Do("tap " + TimeBest + Row + "praiseBtn", "wait 1", "tap " + TimeBest + Row + "praiseBtn", "wait 1");
-        s = Game.Do("screen");
+        // a praised row's button is off; a row praised elsewhere meanwhile is refused
+        Game.Do("tap " + TimeBest + Row + "praiseBtn", "wait 1");
+        Assert.Contains("nothing to tap", Game.Do("tap " + TimeBest + Row + "praiseBtn"));
+        Transform rows = Program.Find(TimeBest + "/scrollView/Viewport/Content").transform;
+        GameServer.Player.Praised.Add("race:" + rows.GetChild(1).GetComponent<RankingListItem>().GetUID());
+        EventSystem.Tap(rows.GetChild(1).Find("praiseBtn").gameObject);
+        s = Game.Do("wait 1", "screen");
         Assert.Contains(Toast + "textContent: 今日已为TA点过赞", s);
         Assert.Contains("coinBar/coinText: 50", s);
 
         GameServer.Player.PraiseLeft = 0;
-        Transform rows = Program.Find(TimeBest + "/scrollView/Viewport/Content").transform;
         EventSystem.Tap(rows.GetChild(2).Find("praiseBtn").gameObject);
         s = Game.Do("wait 1", "screen");
         Assert.Contains(Toast + "textContent: 今日点赞次数已用完", s);
@@ -178,6 +182,29 @@ public class RankingTests
         Assert.True(Shown(Record + "textNoRecord"));
         Assert.False(Shown(Record + "timeGamePanel"));
         Assert.False(Shown(Record + "advanceListPanel/objAdvanceRecordListSV"));
+
+        // reopened with fewer records, the rows left from before go; an empty reply ends the loading
+        GameServer.Player.RankHistory["race"].RemoveRange(3, 9);
+        Game.Do("tap " + Record + "closeBtn", "tap " + R + "rankingGoldRecordBtn", "wait 2");
+        Assert.Equal(3, Program.Find(Record + "timeGamePanel/objTimeRecordListSV/objTimeRecordList").transform.childCount);
+        UnityBridge.EmptyNext("game/race/rank/history");
+        s = Game.Do("tap " + Record + "closeBtn", "tap " + R + "rankingGoldRecordBtn", "wait 1", "screen");
+        Assert.DoesNotContain("加载中", s);
+        Assert.True(Shown(Record + "textNoRecord"));
+        Assert.Empty(UnityHost.Errors);
+    }
+
+    [Fact]
+    public void PagingAfterAFailedBoardLoadAddsTheNextPage()
+    {
+        Game.Start();
+        Open();
+        Close();
+        UnityBridge.FailNext("game/race/rank/info");
+        Open();
+        Game.Do("tap " + Help + "btnOk", "tap " + R + "advanceListBtn", "wait 2", "tap " + Help + "btnOk", "tap " + R + "timeGameBtn");
+        Drag(TimeBest);
+        Assert.Equal(20, Rows(TimeBest));
         Assert.Empty(UnityHost.Errors);
     }
 }
