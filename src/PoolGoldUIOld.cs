@@ -35,11 +35,18 @@ public class PoolGoldUIOld : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets the texts of the mode given in the params.
+    /// All six texts start as todayPoolGold; the mode's texts then replace them.
     /// </summary>
     public void Init(UIParams m_uiParams)
     {
         uiParams = m_uiParams;
+
+        titleText.text = uiParams.todayPoolGold.ToString();
+        poolGoldText.text = uiParams.todayPoolGold.ToString();
+        rmbText.text = uiParams.todayPoolGold.ToString();
+        infoText.text = uiParams.todayPoolGold.ToString();
+        btnRewardText.text = uiParams.todayPoolGold.ToString();
+        btnInfoText.text = uiParams.todayPoolGold.ToString();
 
         switch (uiParams.UI_MODE)
         {

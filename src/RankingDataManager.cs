@@ -288,6 +288,21 @@ public class RankingDataManager
         }, (errorCode, err) => {
             Debug.Log("加载任务数据失败：" + err);
             ClearRankingData(ds, ms);
+            // That day's time-race board is dropped only when it is the board that failed.
+            if (ms == RankingListUI.MenuStatus.TIME_GAME_LIST)
+            {
+                switch (ds)
+                {
+                    case RankingListUI.DayStatus.TODAY:
+                        _rankingTodayData = null;
+                        break;
+                    case RankingListUI.DayStatus.YESTERDAY:
+                        _rankingYesterdayData = null;
+                        break;
+                    default:
+                        break;
+                }
+            }
         });
     }
 }
