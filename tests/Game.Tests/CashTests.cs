@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J6-J8: withdraw cash, clock in, and read the withdrawal and gold records.
+// Withdraw cash, clock in, and read the withdrawal and gold records.
 public class CashTests
 {
     const string Withdraw = "tap UICanvas/menu/topGroup/topGameInfo/coinBar/withdrawBtn";

@@ -6,7 +6,7 @@ using Server;
 using UnityEngine;
 using Xunit;
 
-// J2/J22: aim and fire through the table, merge, success and its reward, next level, fail, revive, restart, heartbeat.
+// Aim and fire through the table, merge, success and its reward, next level, fail, revive, restart, heartbeat.
 public class PlayTests
 {
     // Aim straight up from the launcher (540,360) and release.

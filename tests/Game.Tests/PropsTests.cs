@@ -6,7 +6,7 @@ using Server;
 using UnityEngine;
 using Xunit;
 
-// Jobs J3/J4: buying and using the bomb and rainbow balls.
+// Buying and using the bomb and rainbow balls.
 public class PropsTests
 {
     // Starts the game with the server's player set up first (gold, props, the table it saved).

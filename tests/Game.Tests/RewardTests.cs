@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J10, J11, J14, J15: the menu's rewards (lucky wheel, gold pool, online red envelopes, task walls).
+// The menu's rewards (lucky wheel, gold pool, online red envelopes, task walls).
 public class RewardTests
 {
     const string Top = "UICanvas/menu/topGroup/", Wheel = "UI2Canvas/TurntableUI/", Pool = "UI2Canvas/PoolGoldUI/";

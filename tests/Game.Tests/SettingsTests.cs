@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J18, J21: the settings panel, the account (sign-out, cancellation, WeChat login), the review build's guidelines, and quitting.
+// The settings panel, the account (sign-out, cancellation, WeChat login), the review build's guidelines, and quitting.
 public class SettingsTests
 {
     const string Setting = "tap UICanvas/menu/topGroup/topGameInfo/settingBtn", S = "UI2Canvas/SettingUI/";

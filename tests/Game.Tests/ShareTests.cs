@@ -8,7 +8,7 @@ using Xunit;
 using ZXing;
 using ZXing.QrCode.Internal;
 
-// J17: the invite panel and the panels it opens; the share panel also by its public call GameCtrl.OpenShareUI.
+// The invite panel and the panels it opens; the share panel also by its public call GameCtrl.OpenShareUI.
 public class ShareTests
 {
     const string Url = "https://example.com/invite?code=42", Invite = "https://example.com/invite?uid=10001";

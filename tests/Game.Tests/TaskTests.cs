@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// J9: the task panel (level, medal and day tabs) and the special task.
+// The task panel (level, medal and day tabs) and the special task.
 public class TaskTests
 {
     const string Task = "UI2Canvas/TaskUI/", Level = Task + "levelTaskPanel/content/", Medal = Task + "medalTaskPanel/content/prefabMedalTaskGroupItem(Clone)/";
