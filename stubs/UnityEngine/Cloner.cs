@@ -31,7 +31,7 @@ namespace UnityEngine
             root.implied = src.implied || parent is object && parent.gameObject.implied;
             Transform st = src.transform, rt = root.transform;
             if (parent is null) UnityHost.roots.Add(rt);
-            else { rt.up_ = parent; parent.children.Add(rt); }
+            else { rt.m_Parent = parent; parent.children.Add(rt); }
             if (pos.HasValue) { rt.position = pos.Value; rt.rotation = rot; }
             else if (worldStays)
             {
@@ -63,7 +63,7 @@ namespace UnityEngine
             {
                 if (t.gameObject.destroyed) continue;
                 var k = Make(t.gameObject, map);
-                k.transform.up_ = b;
+                k.transform.m_Parent = b;
                 b.children.Add(k.transform);
             }
             return g;

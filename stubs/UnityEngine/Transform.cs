@@ -6,29 +6,29 @@ namespace UnityEngine
 {
     public class Transform : Component, IEnumerable
     {
-        internal Transform up_;
+        internal Transform m_Parent;
         internal readonly List<Transform> children = new List<Transform>();
         internal Vector3 lp, ls = Vector3.one;
         internal Quaternion lr = Quaternion.identity;
 
         internal Transform() { }
 
-        public Transform parent { get => up_; set => SetParent(value, true); }
+        public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // Siblings: the parent's children, or the scene roots (null for a prefab root, which is outside the scene).
-        internal List<Transform> Siblings => up_ is object ? up_.children : gameObject.prefab ? null : UnityHost.roots;
+        internal List<Transform> Siblings => m_Parent is object ? m_Parent.children : gameObject.prefab ? null : UnityHost.roots;
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (ReferenceEquals(p, up_)) return;
+            if (ReferenceEquals(p, m_Parent)) return;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
             Detach();
-            up_ = p;
+            m_Parent = p;
             gameObject.prefab = false;
             (p is object ? p.children : UnityHost.roots).Add(this);
             if (worldPositionStays)
@@ -79,28 +79,28 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => up_ is object ? up_.TransformPoint(lp) : lp;
-            set => lp = up_ is object ? up_.InverseTransformPoint(value) : value;
+            get => m_Parent is object ? m_Parent.TransformPoint(lp) : lp;
+            set => lp = m_Parent is object ? m_Parent.InverseTransformPoint(value) : value;
         }
 
         public Quaternion rotation
         {
-            get => up_ is object ? up_.rotation * lr : lr;
-            set => lr = up_ is object ? Quaternion.Inverse(up_.rotation) * value : value;
+            get => m_Parent is object ? m_Parent.rotation * lr : lr;
+            set => lr = m_Parent is object ? Quaternion.Inverse(m_Parent.rotation) * value : value;
         }
 
-        public Vector3 lossyScale => up_ is object ? Vector3.Scale(up_.lossyScale, ls) : ls;
+        public Vector3 lossyScale => m_Parent is object ? Vector3.Scale(m_Parent.lossyScale, ls) : ls;
         public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 q = lp + lr * Vector3.Scale(ls, p);
-            return up_ is object ? up_.TransformPoint(q) : q;
+            return m_Parent is object ? m_Parent.TransformPoint(q) : q;
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 q = Quaternion.Inverse(lr) * ((up_ is object ? up_.InverseTransformPoint(p) : p) - lp);
+            Vector3 q = Quaternion.Inverse(lr) * ((m_Parent is object ? m_Parent.InverseTransformPoint(p) : p) - lp);
             return new Vector3(Div(q.x, ls.x), Div(q.y, ls.y), Div(q.z, ls.z));
         }
     }

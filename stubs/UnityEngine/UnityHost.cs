@@ -130,7 +130,7 @@ namespace UnityEngine
         {
             var g = new GameObject(name, true);
             if (parent is null) roots.Add(g.transform);
-            else { g.transform.up_ = parent; parent.children.Add(g.transform); }
+            else { g.transform.m_Parent = parent; parent.children.Add(g.transform); }
             return g;
         }
 
