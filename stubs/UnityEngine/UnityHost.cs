@@ -342,7 +342,7 @@ namespace UnityEngine
                             for (int i = 0; i < n; i++) arr.SetValue(et == typeof(Color) ? Color.white : Blank(et, f.Name + i, c.gameObject, IsPrefabName(f.Name)), i);
                             f.SetValue(c, arr);
                         }
-                        else if (typeof(Object).IsAssignableFrom(ft) && (object)f.GetValue(c) == null)
+                        else if (typeof(Object).IsAssignableFrom(ft) && f.GetValue(c) == null)
                             f.SetValue(c, Blank(ft, f.Name, c.gameObject, IsPrefabName(f.Name)));
                     }
             }
