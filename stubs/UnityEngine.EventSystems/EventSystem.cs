@@ -63,8 +63,7 @@ namespace UnityEngine.EventSystems
 
         private static PointerEventData Data(GameObject go)
         {
-            var r = new RaycastResult { gameObject = go };
-            return new PointerEventData(current) { pointerCurrentRaycast = r };
+            return new PointerEventData(current) { pointerCurrentRaycast = new RaycastResult { gameObject = go } };
         }
 
         // Host: a tap on go. The click goes to the first object from go up its parents that takes clicks:
