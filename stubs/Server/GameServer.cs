@@ -351,15 +351,15 @@ namespace Server
             var rates = mr["rates"].AsArray().Select(ToInt).ToArray();
             float pct = (float)ToDouble(mr["pool_gold_percent"]);
             int coins = 0;
-            foreach (int cmn in hits.Skip(skip))
+            foreach (int chain in hits.Skip(skip))
             {
                 int g = 0;
                 foreach (var r in golds) if (p.TodayPool < r[1]) { g = r[0]; break; }
-                g *= cmn < rates.Length ? rates[cmn - 1] : rates[rates.Length - 1];
+                g *= chain < rates.Length ? rates[chain - 1] : rates[rates.Length - 1];
                 int pool = Mathf.FloorToInt(g * pct * 0.01f);
                 if (p.YesterdayPool == 0) p.TodayPool += Math.Max(0, Math.Min(pool, p.PoolMax - p.TodayPool));
                 coins += g - pool;
-                if (cmn >= 2 && cmn <= 4) AddMedal("merge" + cmn, 1);
+                if (chain >= 2 && chain <= 4) AddMedal("merge" + chain, 1);
             }
             if (coins > 0) Gain(coins, "合成奖励");
         }
