@@ -1,5 +1,5 @@
-// Stand-in for the image-cache utility CacheImage that the game calls and the tree does not hold: loads an image from a
-// local path, a file:// URL or its copy in persistentDataPath/ImageCache (named by the URL's MD5) as a Sprite, a frame later.
+// Stand-in for the image-cache utility CacheImage: loads an image from a local path, a file:// URL or its copy in
+// persistentDataPath/ImageCache (named by the URL's MD5) as a Sprite, a frame later.
 using System;
 using System.Collections;
 using System.IO;
