@@ -99,8 +99,7 @@ public class TimeModeTests
         Assert.Equal(1, Game.Requests("game/race/finish"));
 
         // The second round of the day costs gold; the ready dialog opens at full size again.
-        string ready = Game.Do("tap UI2Canvas/ScoreStatisticsUI/restartBtn", "wait 1", "screen");
-        Assert.Contains("UI2Canvas/ReadyUI/coinText: -100", ready);
+        Assert.Contains("UI2Canvas/ReadyUI/coinText: -100", Game.Do("tap UI2Canvas/ScoreStatisticsUI/restartBtn", "wait 1", "screen"));
         Assert.True(Active("UI2Canvas/ReadyUI/coinInfo") && !Active("UI2Canvas/ScoreStatisticsUI"));
         Assert.Equal(1f, Program.Find("UI2Canvas/ReadyUI/dlg").transform.localScale.x);
         Assert.Contains("金币不足", Game.Do(Start, "wait 1", "screen"));
@@ -113,8 +112,7 @@ public class TimeModeTests
         UnityBridge.FailNext("game/race/finish");
         main.BallHasNum = 0;
         t.CheckOver();
-        string end = Game.Do("wait 6", "screen");
-        Assert.Contains("数据更新，请尝试重启游戏。 code -1", end);
+        Assert.Contains("数据更新，请尝试重启游戏。 code -1", Game.Do("wait 6", "screen"));
         Assert.False(Active("UI2Canvas/ScoreStatisticsUI"));
         Game.Do("wait 60");
         Assert.Equal(2, Game.Requests("game/race/finish"));
