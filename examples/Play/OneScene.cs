@@ -60,8 +60,7 @@ public static class OneScene
         CashRecordItem record = records.prefabRecordItem.GetComponent<CashRecordItem>();
         record.colorNormalText = Color.black;
         record.colorRedText = new Color(1, 0, 0, 1);
-        InviteRecordUI invites = ui2.Find("InviteRecordUI").gameObject.AddComponent<InviteRecordUI>();
-        invites.scrollRect.gameObject.AddComponent<InviteRecordPanelScrollView>();
+        ui2.Find("InviteRecordUI").gameObject.AddComponent<InviteRecordUI>().scrollRect.gameObject.AddComponent<InviteRecordPanelScrollView>();
         ui2.Find("InviteUI").gameObject.AddComponent<InviteUI>();
         ui2.Find("GoldRecordUI").gameObject.AddComponent<GoldRecordUI>().scrollRect.gameObject.AddComponent<GoldRecordPanelScrollView>();
         // The settings switches each hold the image of their label.
