@@ -14,7 +14,7 @@ public class RewardTests
     const string RE1 = Top + "topGameInfo/onlienREBtn";
 
     static string Screen() => Game.Do("screen");
-    static bool Open(string panel) => Program.Find("UI2Canvas/" + panel).activeSelf;
+    static bool IsOpen(string panel) => Program.Find("UI2Canvas/" + panel).activeSelf;
     static string Coins() => Program.Find(Top + "topGameInfo/coinBar/coinText").GetComponent<Text>().text;
 
     // The next start after the server state changed (as after a new day), through the game's own reload.
@@ -56,7 +56,7 @@ public class RewardTests
         Assert.Equal(0, Game.Requests("task/wheel/lottery"));
         UnityBridge.AdCompletes = true;
         Game.Do("tap " + Wheel + "btnLottery", "wait 1", "tap " + Wheel + "btnBack");
-        Assert.True(Open("TurntableUI"));
+        Assert.True(IsOpen("TurntableUI"));
         Game.Do("wait 4", "tap UI2Canvas/ReceiveCompleteUI/btnOk");
         // cooling down: a countdown and a grey button, then ready again
         Assert.Contains(Wheel + "timerText: 00:5", Screen());
@@ -101,10 +101,10 @@ public class RewardTests
         GameServer.Player.TodayPool = 700;
         Game.Do("day", "wait 5");
         Assert.Equal(700, GameServer.Player.YesterdayPool);
-        Assert.True(Open("PoolGoldUI"));
+        Assert.True(IsOpen("PoolGoldUI"));
         Assert.Contains(Pool + "poolGoldText: 700/3000\n" + Pool + "btnInfoText: 无需观看广告", Screen());
         Game.Do("tap " + Pool + "rewardBtn", "wait 1");
-        Assert.False(Open("PoolGoldUI"));
+        Assert.False(IsOpen("PoolGoldUI"));
         Assert.Contains("UI2Canvas/ReceiveCompleteUI/textReward: +700", Screen());
         Assert.Equal("700", Coins());
         Game.Do("tap UI2Canvas/ReceiveCompleteUI/btnOk");
@@ -114,12 +114,12 @@ public class RewardTests
         GameServer.ToNextMidnight();
         int hearts = Game.Requests("game/base/heart");
         long midnight = GameServer.Now;
-        for (int i = 0; i < 3 && !Open("PoolGoldUI"); i++)
+        for (int i = 0; i < 3 && !IsOpen("PoolGoldUI"); i++)
         {
             Constant.serverTSSub = midnight - Constant.GetTimeStamp();
             Game.Do("wait 1.5");
         }
-        Assert.True(Open("PoolGoldUI"));
+        Assert.True(IsOpen("PoolGoldUI"));
         Assert.True(Game.Requests("game/base/heart") > hearts);
         Assert.Contains(Pool + "poolGoldText: 300/3000", Screen());
         Assert.Contains("更新成功", Screen());
@@ -129,7 +129,7 @@ public class RewardTests
         GameServer.ToNextMidnight();
         Constant.serverTSSub = GameServer.Now + 3 - Constant.GetTimeStamp();
         Game.Do("wait 2");
-        Assert.True(Open("PoolGoldUI"));
+        Assert.True(IsOpen("PoolGoldUI"));
         Assert.Empty(UnityHost.Errors);
     }
 
@@ -162,12 +162,12 @@ public class RewardTests
         Game.Do("wait 26");
         Assert.Contains(RE1 + "/timerText: 可领取", Screen());
         Game.Do("tap " + RE1, "wait 1");
-        Assert.True(Open("RedEnvelopeUI"));
+        Assert.True(IsOpen("RedEnvelopeUI"));
         Game.Do("tap UI2Canvas/RedEnvelopeUI/rewardBtn", "wait 1");
         Assert.Contains("\"pos\":\"RedPacket1\"", UnityBridge.Calls.Last(c => c.Method == "showReward").Args);
         Assert.Contains("\"pos\":\"RedPacket1\"", UnityBridge.Calls.Last(c => c.Route == "game/redpacket/receive").Args);
         string screen = Screen();
-        Assert.False(Open("RedEnvelopeUI"));
+        Assert.False(IsOpen("RedEnvelopeUI"));
         Assert.Contains("UI2Canvas/ReceiveCompleteUI/textReward: +100", screen);
         Assert.Equal("100", Coins());
         Assert.Contains(RE1 + "/timerText: 04:5", screen);
@@ -188,7 +188,7 @@ public class RewardTests
         Game.Do("tap " + re2, "tap UI2Canvas/RedEnvelopeUI/rewardBtn", "wait 1");
         Assert.Contains("\"pos\":\"RedPacket2\"", UnityBridge.Calls.Last(c => c.Route == "game/redpacket/receive").Args);
         Assert.Contains("今日红包已领完", Screen());
-        Assert.False(Open("RedEnvelopeUI"));
+        Assert.False(IsOpen("RedEnvelopeUI"));
         Assert.False(Program.Find(re2).activeSelf);
         Assert.Equal(100, GameServer.Player.Gold);
         Assert.Empty(UnityHost.Errors);
