@@ -42,7 +42,7 @@ public class OnlienREBtn : MonoBehaviour
 
     public Transform imageGroup;
 
-    public void Init(float _t)
+    public void Init(float _timer)
     {
         // Hidden entirely while the approval flag is set, whatever the timer.
         if(GameMain.GetInstance().isApprove)// 过审
@@ -51,22 +51,22 @@ public class OnlienREBtn : MonoBehaviour
             return;
         }
         // 隐藏
-        if (_t == -1)
+        if (_timer == -1)
         {
             Hide();
             return;
         }
         // 显示
         Show();
-        timer = _t;
-        timerText.text = Constant.FormatTime(_t);
+        timer = _timer;
+        timerText.text = Constant.FormatTime(_timer);
 
         StopMeituanBtnAnimation();
         // The button is disabled until the countdown finishes, then enabled with the shake
         // animation.
         this.transform.GetComponent<Button>().enabled = false;
             
-        // Replaces any running countdown, so calling Init again restarts it from _t.
+        // Replaces any running countdown, so calling Init again restarts it from _timer.
         LeanTween.cancel(gameObject);
         LeanTween.value(base.gameObject, (float f) =>
         {
