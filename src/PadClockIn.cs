@@ -44,14 +44,14 @@ public class PadClockIn : MonoBehaviour
         textProgressValueClockIn.text = _clockInData["sign_ad"].ToString() + "/" + _clockInData["required_ad"].ToString();
         // Remaining videos, e.g. required 5 with 3 watched gives 2. Zero or less means today is
         // done.
-        int x = GetSubVideoTimes();
-        if (x <= 0)
+        int subVideoTimes = GetSubVideoTimes();
+        if (subVideoTimes <= 0)
         {
             textClockInDesc.text = "今日打卡已完成";
         }
         else
         {
-            textClockInDesc.text = "今日打卡：观看任意位置视频" + x + "次可达成";
+            textClockInDesc.text = "今日打卡：观看任意位置视频" + subVideoTimes + "次可达成";
         }
 
         SetBtnVideoHandler(d);
