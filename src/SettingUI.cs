@@ -39,10 +39,10 @@ public class SettingUI : MonoBehaviour
     /// <summary>
     /// Login state is read from the native host each time the screen is initialised.
     /// </summary>
-    public void Init(UIParams _p)
+    public void Init(UIParams _uiParams)
     {
-        InitAudioSettingBtn(_p.isAudio);
-        InitVibratorSettingBtn(_p.isVidrator);
+        InitAudioSettingBtn(_uiParams.isAudio);
+        InitVibratorSettingBtn(_uiParams.isVidrator);
 
         if (SentManager.GetInstance().IsLogin())
         {
