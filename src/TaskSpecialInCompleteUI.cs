@@ -9,8 +9,8 @@ public class TaskSpecialInCompleteUI : MonoBehaviour
     public Button rewardBtn;
 
     Action onCloseCallback;
-    public void Init(int coinNum,Action _cCallback) {
-        onCloseCallback = _cCallback;
+    public void Init(int coinNum,Action _onCloseCallback) {
+        onCloseCallback = _onCloseCallback;
         rewardNumText.text = "金币： +"+ coinNum;
     }
     void Start()
