@@ -6,7 +6,7 @@ public class TurntableButton : MonoBehaviour
     public GameObject turntable;
 
     private int  radDotN1 = 0;
-    private int radDotN2 = 0;
+    private int radDotPulseCount = 0;
 
     // 摇晃动画
     public void PlayTurntableBtnAllAnimation()
@@ -14,7 +14,7 @@ public class TurntableButton : MonoBehaviour
         // Cancels first so repeated calls never stack infinite rotations.
         StopTurntableBtnAllAnimation();
         radDotN1 = 0;
-        radDotN2 = 0;
+        radDotPulseCount = 0;
         PlayBtnTAnimation();
     }
 
@@ -42,9 +42,9 @@ public class TurntableButton : MonoBehaviour
         {
             LeanTween.scale(radDot.gameObject, Vector3.one, 0.1f).setOnComplete(() =>
             {
-                // radDotN2 alternates pulses: even counts restart at once, odd counts wait 2
-                // seconds, giving a double pulse then a pause.
-                if(radDotN2 % 2 == 1)
+                // radDotPulseCount alternates pulses: even counts restart at once, odd counts wait
+                // 2 seconds, giving a double pulse then a pause.
+                if(radDotPulseCount % 2 == 1)
                 LeanTween.delayedCall(radDot.gameObject, 2f, () =>
                 {
                     PlayRadDotAnimation();
@@ -53,7 +53,7 @@ public class TurntableButton : MonoBehaviour
                 {
                     PlayRadDotAnimation();
                 }
-                radDotN2++;
+                radDotPulseCount++;
             });
         });
     }
