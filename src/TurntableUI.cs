@@ -263,18 +263,18 @@ public class TurntableUI : MonoBehaviour
     {
         LeanTween.cancel(objLightBar);
         int n = 0;
-        int n1 = 0;
+        int sweep = 0;
         LeanTween.delayedCall(objLightBar, 0.01f, () => {
             // Wraps after each full sweep; odd sweeps switch lit lamps to yellow.
             if(n == _arrayLight.Length)
             {
                 n = 0;
-                n1++;
+                sweep++;
             }
-            _arrayLight[n].ShowColor(n1 % 2);
+            _arrayLight[n].ShowColor(sweep % 2);
             // Lights a second lamp at 1.5 times the position for a scattered chase; with 12 lamps,
             // n 5 also lights lamp 7.
-            _arrayLight[(int)(n * 1.5f) % _arrayLight.Length].ShowColor(n1 % 2);
+            _arrayLight[(int)(n * 1.5f) % _arrayLight.Length].ShowColor(sweep % 2);
             n++;
         }).setRepeat(-1);
     }
