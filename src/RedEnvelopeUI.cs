@@ -57,11 +57,11 @@ public class RedEnvelopeUI : MonoBehaviour
             joReward.AddField("coin", res["gold"].ToInt());
             // The result panel gets a reward of type coin at rate 1, built from the server's gold
             // field.
-            JSONObject jo1 = new JSONObject();
-            jo1.AddField("reward", joReward);
-            jo1.AddField("rate", 1);
+            JSONObject config = new JSONObject();
+            config.AddField("reward", joReward);
+            config.AddField("rate", 1);
             GameMain.GetInstance().RewardRedEnvelopeRefreshMainUI(res["game_info"]);
-            GameCtrl.GetInstance().OpenReceiveCompleteUI(jo1, () => 
+            GameCtrl.GetInstance().OpenReceiveCompleteUI(config, () => 
             {
                 SentManager.GetInstance().CheckShowInsterAd(DataManager.InsterAdConfig.onlienred_reward_ad_delay, DataManager.InsterAdConfig.onlienred_reward_ad_rate, "onlienred_reward_ad");
             });
