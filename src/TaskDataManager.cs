@@ -67,7 +67,7 @@ public class TaskDataManager
                 ms = (TaskUI.MenuStatus)paramJson["MenuStatus"].ToInt();
             }
         }
-        RequestUtils.Request(GetRankingUrl(ms), null, (res) =>
+        RequestUtils.Request(GetTaskDataUrl(ms), null, (res) =>
         {
             res.AddField("MenuStatus", (int)ms);
             Debug.Log("------------------------res  " + res.ToString());
@@ -121,7 +121,7 @@ public class TaskDataManager
     /// <summary>
     /// An unknown status gives an empty path.
     /// </summary>
-    private string GetRankingUrl(TaskUI.MenuStatus ms)
+    private string GetTaskDataUrl(TaskUI.MenuStatus ms)
     {
 
         string url = "";
