@@ -305,7 +305,7 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
     /// <summary>
     /// 判断是否为广告授权任务
     /// </summary>
-    private bool IsAdAuthorizeRanking(JSONObject itemConf)
+    private bool IsAdAuthorizeConfig(JSONObject itemConf)
     {
         if (itemConf == null)
         {
@@ -335,12 +335,12 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
         for (int i = 0; i < taskListData.Count; i++)
         {
             var taskInfo = taskListData[i];
-            // Items are filtered here with IsAdAuthorizeRanking, while GetTaskItemCount counts
+            // Items are filtered here with IsAdAuthorizeConfig, while GetTaskItemCount counts
             // with IsAdAuthorizeTask. Both must agree, or index goes past the rows that were
             // created.
             if (_isHideAdAuthorizeItem)
             {
-                if (!IsAdAuthorizeRanking(taskInfo["config"]))
+                if (!IsAdAuthorizeConfig(taskInfo["config"]))
                 {
                     if (isMedal)
                     {
