@@ -156,7 +156,7 @@ public class TaskItem : MonoBehaviour
     {
         // MenuStatus 0 tags a row of the day panel as a day task claim, 1 a level task claim, so the
         // matching list is refetched.
-        _itemData.SetField("MenuStatus", transform.parent == TaskUI.GetInstance().dayTaskPanel.listContent.transform ? 0 : 1);
+        _itemData.SetField("MenuStatus", transform.parent == TaskUI.GetInstance().dayTaskPanel.listContent.transform ? (int)TaskUI.MenuStatus.DAY_TASK : (int)TaskUI.MenuStatus.LEVEL_TASK);
         _clickHandler?.ToReceive(_itemData);
     }
 }
