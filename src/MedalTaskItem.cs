@@ -135,7 +135,7 @@ public class MedalTaskItem : MonoBehaviour
         Debug.Log("------------OnClickedReceive---_itemData  " + _itemData.ToString());
         // MenuStatus 2 marks this as a medal task claim; TaskDataManager reads this field to
         // choose which list to refetch.
-        _itemData.SetField("MenuStatus",2);
+        _itemData.SetField("MenuStatus", (int)TaskUI.MenuStatus.MEDAL_TASK);
         _clickHandler?.ToReceive(_itemData);
     }
 }
