@@ -62,8 +62,7 @@ public class TaskDataManager
         {
             if (paramJson.HasField("MenuStatus"))
             {
-                // The numbers used by callers (TaskItem sends 0 or 1, MedalTaskItem sends 2) must match
-                // the int values of TaskUI.MenuStatus.
+                // TaskUI sends the int value of its MenuStatus.
                 ms = (TaskUI.MenuStatus)paramJson["MenuStatus"].ToInt();
             }
         }

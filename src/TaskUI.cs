@@ -259,8 +259,8 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
         levelTaskPanel.titleText.text = taskData["tips"].str;
         for (int i = 0; i < items.Count; i++)
         {
-            // Each level item is given the player's current stage as "myCount", presumably to show
-            // progress against its target.
+            // Each level item is given the player's current stage as "myCount", which TaskItem shows
+            // as progress against its target.
             items[i].SetField("myCount", taskData["stage"].ToInt());
         }
 
