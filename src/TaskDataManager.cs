@@ -62,12 +62,11 @@ public class TaskDataManager
         {
             if (paramJson.HasField("MenuStatus"))
             {
-                // The numbers used by callers (TaskItem sends 0 or 1, MedalTaskItem sends 2) must match
-                // the int values of TaskUI.MenuStatus.
+                // TaskUI sends the int value of its MenuStatus.
                 ms = (TaskUI.MenuStatus)paramJson["MenuStatus"].ToInt();
             }
         }
-        RequestUtils.Request(GetRankingUrl(ms), null, (res) =>
+        RequestUtils.Request(GetTaskDataUrl(ms), null, (res) =>
         {
             res.AddField("MenuStatus", (int)ms);
             Debug.Log("------------------------res  " + res.ToString());
@@ -121,7 +120,7 @@ public class TaskDataManager
     /// <summary>
     /// An unknown status gives an empty path.
     /// </summary>
-    private string GetRankingUrl(TaskUI.MenuStatus ms)
+    private string GetTaskDataUrl(TaskUI.MenuStatus ms)
     {
 
         string url = "";

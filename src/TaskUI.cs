@@ -259,8 +259,8 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
         levelTaskPanel.titleText.text = taskData["tips"].str;
         for (int i = 0; i < items.Count; i++)
         {
-            // Each level item is given the player's current stage as "myCount", presumably to show
-            // progress against its target.
+            // Each level item is given the player's current stage as "myCount", which TaskItem shows
+            // as progress against its target.
             items[i].SetField("myCount", taskData["stage"].ToInt());
         }
 
@@ -305,7 +305,7 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
     /// <summary>
     /// 判断是否为广告授权任务
     /// </summary>
-    private bool IsAdAuthorizeRanking(JSONObject itemConf)
+    private bool IsAdAuthorizeConfig(JSONObject itemConf)
     {
         if (itemConf == null)
         {
@@ -335,12 +335,12 @@ public class TaskUI : MonoBehaviour, IOnClickTaskItemBtn
         for (int i = 0; i < taskListData.Count; i++)
         {
             var taskInfo = taskListData[i];
-            // Items are filtered here with IsAdAuthorizeRanking, while GetTaskItemCount counts
+            // Items are filtered here with IsAdAuthorizeConfig, while GetTaskItemCount counts
             // with IsAdAuthorizeTask. Both must agree, or index goes past the rows that were
             // created.
             if (_isHideAdAuthorizeItem)
             {
-                if (!IsAdAuthorizeRanking(taskInfo["config"]))
+                if (!IsAdAuthorizeConfig(taskInfo["config"]))
                 {
                     if (isMedal)
                     {
