@@ -14,12 +14,12 @@ public class TimeModeGame : MonoBehaviour
     /// The displayed score; setting it also overwrites the signing copy and refreshes the score
     /// label.
     /// </summary>
-    private int timeModeTimeModeScore;
+    private int timeModeScore;
 
     /// <summary>
     /// Kept equal to the score by the setter; the finish signature is built from this copy.
     /// </summary>
-    private int tempTimeModeTimeModeScore;
+    private int tempTimeModeScore;
 
     private GameMain gameMain;
 
@@ -32,19 +32,19 @@ public class TimeModeGame : MonoBehaviour
 
     public int TimeModeScore {
         get {
-            return timeModeTimeModeScore;
+            return timeModeScore;
         }
         set {
-            timeModeTimeModeScore = value;
-            tempTimeModeTimeModeScore = value;
+            timeModeScore = value;
+            tempTimeModeScore = value;
             // Every assignment, including resets to 0, rewrites the score label.
-            GameMain.GetInstance().timeModeMenu.scoreText.text = timeModeTimeModeScore + "分";
+            GameMain.GetInstance().timeModeMenu.scoreText.text = timeModeScore + "分";
         }
     }
 
-    public int GetTempTimeModeTimeModeScore()
+    public int GetTempTimeModeScore()
     {
-        return tempTimeModeTimeModeScore;
+        return tempTimeModeScore;
     }
 
     // Use this for initialization
@@ -80,9 +80,9 @@ public class TimeModeGame : MonoBehaviour
         AddTimeModeScore(count * gameParams.bombBase);
     }
 
-    void AddTimeModeScore(int _timeModeTimeModeScore)
+    void AddTimeModeScore(int _timeModeScore)
     {
-        TimeModeScore += _timeModeTimeModeScore;
+        TimeModeScore += _timeModeScore;
     }
 
     public void SendRunTimeModeGame(System.Action onComplete = null)
@@ -206,7 +206,7 @@ public class TimeModeGame : MonoBehaviour
                 jo.AddField("end_ts", endTs.ToString());
                 // Signature covers the round key, the score copy, the end timestamp and a fixed
                 // tag; the timestamp sent must be the same one that is signed.
-                jo.AddField("sign", Constant.UserMd5(gameParams.key + GetTempTimeModeTimeModeScore() + endTs + "time_race_end"));
+                jo.AddField("sign", Constant.UserMd5(gameParams.key + GetTempTimeModeScore() + endTs + "time_race_end"));
                 RequestUtils.Request("game/race/finish", jo,
                     (JSONObject res) => {
                         ScoreStatisticsUI.UIParams uip = new ScoreStatisticsUI.UIParams();
