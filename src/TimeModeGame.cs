@@ -76,7 +76,7 @@ public class TimeModeGame : MonoBehaviour
     //消炸弹增加的分数
     public void AddBombTimeModeScore(int count)
     {
-        // Each bomb scores bombBase, e.g. 3 bombs with bombBase 50 add 150.
+        // Each ball the bomb cleared scores bombBase, e.g. 3 balls with bombBase 50 add 150.
         AddTimeModeScore(count * gameParams.bombBase);
     }
 
