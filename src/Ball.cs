@@ -186,7 +186,7 @@ public class Ball : MonoBehaviour
 
         numText.gameObject.SetActive(false);
         hightLight.gameObject.SetActive(false);
-        ((CircleCollider2D)transform.GetComponent<CircleCollider2D>()).radius = radius;
+        transform.GetComponent<CircleCollider2D>().radius = radius;
         // The magnet circle is always 1.5 times the collision radius, for every ball type.
         magnetCC2d.radius = radius * 1.5f;
         transform.localScale = Vector3.one;
@@ -210,7 +210,7 @@ public class Ball : MonoBehaviour
 
         numText.gameObject.SetActive(false);
         hightLight.gameObject.SetActive(false);
-        ((CircleCollider2D)transform.GetComponent<CircleCollider2D>()).radius = radius;
+        transform.GetComponent<CircleCollider2D>().radius = radius;
         magnetCC2d.radius = radius * 1.5f;
         transform.localScale = Vector3.one;
         HideShadow(); 
@@ -318,7 +318,7 @@ public class Ball : MonoBehaviour
         hightLight.GetComponent<RectTransform>().sizeDelta = new Vector2(radius * 2, radius * 2);
 
         // 吸附圓大小
-        ((CircleCollider2D)transform.GetComponent<CircleCollider2D>()).radius = radius;
+        transform.GetComponent<CircleCollider2D>().radius = radius;
         // 磁鐵吸附圓大小
         magnetCC2d.radius = radius * 1.5f;
 
@@ -327,7 +327,7 @@ public class Ball : MonoBehaviour
         transform.localScale = Vector3.one;
 
         shadow.localScale = Vector3.one;
-        ((RectTransform)shadow.GetComponent<RectTransform>()).sizeDelta = new Vector2(radius * 2 + 6, radius * 2 + 6);
+        shadow.GetComponent<RectTransform>().sizeDelta = new Vector2(radius * 2 + 6, radius * 2 + 6);
 
 
 
