@@ -407,7 +407,7 @@ public class Ball : MonoBehaviour
                 return;
             }
 
-            if (collision.gameObject.GetComponent<Ball>().level == this.level && level != -1 && level != -2)
+            if (collision.gameObject.GetComponent<Ball>().level == this.level && level != DataManager._BombBallLevel && level != DataManager._RainbowBallLevel)
             {
                 if (collision.gameObject.GetComponent<Ball>().rigidBody.velocity.magnitude + this.rigidBody.velocity.magnitude != 0)
                 {

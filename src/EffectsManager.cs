@@ -84,7 +84,7 @@ public class EffectsManager : MonoBehaviour
             if (b.GetBallState() == Ball.BallState.MOVE)
             {
                 // Balls with level -1 are neither cleared nor pushed.
-                if (b.level != -1)
+                if (b.level != DataManager._BombBallLevel)
                 {
                     //至于距离需要单独考虑，在范围内的就会掉落，在范围外的会被弹开
                     if ((b.transform.localPosition - (bomb.transform.localPosition)).magnitude <= bombInnrRadius)
