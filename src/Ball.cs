@@ -180,8 +180,8 @@ public class Ball : MonoBehaviour
 
         // 吸附球大小
         radius = GetBallRadius(6);
-        Vector2 isz = ((RectTransform)icon.transform).sizeDelta;
-        ((RectTransform)icon.transform).sizeDelta = new Vector2(radius * 2f, radius * 2f * isz.y / isz.x);
+        Vector2 iconSize = ((RectTransform)icon.transform).sizeDelta;
+        ((RectTransform)icon.transform).sizeDelta = new Vector2(radius * 2f, radius * 2f * iconSize.y / iconSize.x);
 
 
         numText.gameObject.SetActive(false);
@@ -204,8 +204,8 @@ public class Ball : MonoBehaviour
 
         // 吸附球大小
         radius = GetBallRadius(6);
-        Vector2 isz = ((RectTransform)icon.transform).sizeDelta;
-        ((RectTransform)icon.transform).sizeDelta = new Vector2(radius * 2f, radius * 2f * isz.y / isz.x);
+        Vector2 iconSize = ((RectTransform)icon.transform).sizeDelta;
+        ((RectTransform)icon.transform).sizeDelta = new Vector2(radius * 2f, radius * 2f * iconSize.y / iconSize.x);
 
 
         numText.gameObject.SetActive(false);
@@ -239,18 +239,18 @@ public class Ball : MonoBehaviour
         radius = GetBallRadius(curRadiusLevel);
 
         // 圖像
-        int navLevel = DataManager.GetColorLevel(level);
-        int navIndex = DataManager.GetBallIndex(navLevel);
-        icon.sprite = GameCtrl.GetInstance().ballColorS[navIndex];
+        int colorLevel = DataManager.GetColorLevel(level);
+        int ballIndex = DataManager.GetBallIndex(colorLevel);
+        icon.sprite = GameCtrl.GetInstance().ballColorS[ballIndex];
 
 
-        hightLight.GetComponent<Image>().sprite = GameCtrl.GetInstance().hightLightsS[navIndex];
+        hightLight.GetComponent<Image>().sprite = GameCtrl.GetInstance().hightLightsS[ballIndex];
 
         // 文本內容
         string str = Constant.LevelInfoToKMGPow(level, false);
-        string[] ss = str.Split('\n');
+        string[] lines = str.Split('\n');
         numText.text = str ;
-        numText.fontMaterial = GameCtrl.GetInstance().numBallShadowMaterials[navIndex];
+        numText.fontMaterial = GameCtrl.GetInstance().numBallShadowMaterials[ballIndex];
         numText.GetComponent<RectTransform>().sizeDelta = new Vector2(radius * 1.55f, radius * 1.55f);
         // The text stays hidden until the delayed call below has reformatted it, so the plain
         // unformatted string is never visible.
@@ -266,7 +266,7 @@ public class Ball : MonoBehaviour
                 string back = "";
                 // Formatting depends on how long the first line is: short (up to 2 characters),
                 // exactly 3, or 4 and more. A value with only one line keeps its plain text.
-                if (ss.Length >= 2 && ss[0].Length <= 2)
+                if (lines.Length >= 2 && lines[0].Length <= 2)
                 {
                     front = "140%";
                     back = "60%";
@@ -275,7 +275,7 @@ public class Ball : MonoBehaviour
                     mar.y = 0;
                     numText.margin = mar;
                 }
-                else if(ss.Length >= 2 && ss[0].Length == 3 )
+                else if(lines.Length >= 2 && lines[0].Length == 3 )
                 {
                     front = "140%";
                     back = "60%";
@@ -284,7 +284,7 @@ public class Ball : MonoBehaviour
                     mar.y = 15;
                     numText.margin = mar;
                 }
-                else if (ss.Length >= 2 && ss[0].Length >= 4)
+                else if (lines.Length >= 2 && lines[0].Length >= 4)
                 {
                     front = "120%";
                     back = "80%";
@@ -303,9 +303,9 @@ public class Ball : MonoBehaviour
                     mar.y = 0;
                     numText.margin = mar;
                 }
-                if(ss.Length >= 2)
+                if(lines.Length >= 2)
                 {
-                    numText.text = "<size="+front+">" + ss[0] + "</size>\n<size=" + back + ">" + ss[1] + "</size>";
+                    numText.text = "<size="+front+">" + lines[0] + "</size>\n<size=" + back + ">" + lines[1] + "</size>";
                 }
                 
                 numText.gameObject.SetActive(Constant.GameModeState == Constant.GameMode.twod);
