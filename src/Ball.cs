@@ -335,9 +335,8 @@ public class Ball : MonoBehaviour
     }
 
     /// <summary>
-    /// Linear from BALL_RADIUS_MIN at level 1 to BALL_RADIUS_MAX at level 10, and not clamped:
-    /// level 0 or 11 falls outside that range because Mathf.Lerp clamps only t to 0..1... except
-    /// Lerp does clamp, so levels below 1 give MIN and above 10 give MAX.
+    /// Linear from BALL_RADIUS_MIN at level 1 to BALL_RADIUS_MAX at level 10; Mathf.Lerp clamps,
+    /// so levels below 1 give MIN and above 10 give MAX.
     /// </summary>
     public static float GetBallRadius(int radiusLevel)
     {
