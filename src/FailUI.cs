@@ -61,8 +61,8 @@ public class FailUI : MonoBehaviour
     public void OnClickReviveBtn()
     {
         JSONObject jo = new JSONObject();
-        bool o = false;
-        JSONObject ballData = DataManager.GetBallMapData(out o);
+        bool hasMove = false;
+        JSONObject ballData = DataManager.GetBallMapData(out hasMove);
         // The first entry of the map data is cleared before sending.
         ballData[0] = null;
         jo.AddField("balls", ballData);
