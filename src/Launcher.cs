@@ -10,7 +10,7 @@ public class Launcher : MonoBehaviour
     public SightLien sightLien;
     public GameObject pointer;
 
-    private Vector2 p;
+    private Vector2 launcherPos;
     private Vector2 velocity;
     private RaycastHit2D info;
     public Vector2 GetLienDirection()
@@ -24,8 +24,8 @@ public class Launcher : MonoBehaviour
     /// <param name="v"></param>
     public void SetMouseP(Vector2 v)
     {
-        p = transform.position;
-        velocity = v - p;
+        launcherPos = transform.position;
+        velocity = v - launcherPos;
         //判定返回台面
         if (velocity.y < -1f)
         {
