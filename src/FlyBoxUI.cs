@@ -228,20 +228,20 @@ public class FlyBoxUI : MonoBehaviour
                 // mode 1 means the player chose the ad-multiplied reward, 0 the plain one.
                 data.AddField("mode", isAdReceive ? 1 : 0);
 
-                RequestUtils.Request("game/flybox/reward", data, res1 => {
+                RequestUtils.Request("game/flybox/reward", data, rewardRes => {
                     GameCtrl.GetInstance().CloseReceiveUI();
                     JSONObject rData = new JSONObject();
-                    rData.AddField("coin", res1["gold"].ToInt());
-                    JSONObject d = new JSONObject();
-                    d.AddField("reward", rData);
+                    rData.AddField("coin", rewardRes["gold"].ToInt());
+                    JSONObject completeData = new JSONObject();
+                    completeData.AddField("reward", rData);
                     // The rate shown on the complete screen is taken from the first response, not
                     // from the reward response.
-                    d.AddField("rate", isAdReceive ? res["rate"].ToInt() : 1);
+                    completeData.AddField("rate", isAdReceive ? res["rate"].ToInt() : 1);
                     // Closing is delayed 2.5 s so the completion popup stays visible; Timer clears
                     // pending tasks when disabled.
                     timer.Once(CloseSelf, 2.5f);
                     GameMain.GetInstance().LoadGameInfoAndRefreshMainUI();
-                    GameCtrl.GetInstance().OpenReceiveCompleteUI(d);
+                    GameCtrl.GetInstance().OpenReceiveCompleteUI(completeData);
                 }, (errorCode, err) => {
                     Debug.Log(TAG + "DoReceive 领取失败：" + err);
                     GameCtrl.GetInstance().OpenToastUI("领取失败：" + err);

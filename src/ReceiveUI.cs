@@ -58,10 +58,10 @@ public class ReceiveUI : MonoBehaviour
         {
             GameCtrl.GetInstance().CloseReceiveUI();
             GameMain.GetInstance().LoadGameInfoAndRefreshMainUI();
-            JSONObject d = new JSONObject();
-            d.AddField("reward", res["reward"]);
-            d.AddField("rate", rate);
-            GameCtrl.GetInstance().OpenReceiveCompleteUI(d);
+            JSONObject completeData = new JSONObject();
+            completeData.AddField("reward", res["reward"]);
+            completeData.AddField("rate", rate);
+            GameCtrl.GetInstance().OpenReceiveCompleteUI(completeData);
         }, (int code, string msg) =>
         {
             GameCtrl.GetInstance().OpenToastUI("领取失败：" + msg);

@@ -209,15 +209,15 @@ public class SuccessUI : MonoBehaviour
             } else
                 GameCtrl.GetInstance().CloseSuccessUI();
             GameMain.GetInstance().RefreshMainUI(res["game"]);
-            JSONObject jo1 = new JSONObject();
+            JSONObject joComplete = new JSONObject();
             JSONObject joReward = new JSONObject();
             int gold = res["gold"].ToInt();
             // The result panel opens only when the server granted gold above zero.
             if (gold > 0) {
                 joReward.AddField("coin", gold);
-                jo1.AddField("reward", joReward);
-                jo1.AddField("rate", 1);
-                GameCtrl.GetInstance().OpenReceiveCompleteUI(jo1, () =>
+                joComplete.AddField("reward", joReward);
+                joComplete.AddField("rate", 1);
+                GameCtrl.GetInstance().OpenReceiveCompleteUI(joComplete, () =>
                 {
                     SentManager.GetInstance().CheckShowInsterAd(DataManager.InsterAdConfig.success_reward_ad_delay, DataManager.InsterAdConfig.success_reward_ad_rate, "success_reward_ad");
                 });
