@@ -77,8 +77,7 @@ public class Desktop : MonoBehaviour
 		stageNumText.text = Constant.STAGE_SHOW_TXT.Replace("{n}", stage.ToString());
 		topStageNumText.text = Constant.TOP_STAGE_SHOW_TXT.Replace("{n}", GameMain.GetInstance().TopStage.ToString());
 
-		int n = GameMain.GetInstance().BallHasNum;
-		GameMain.GetInstance().RefreshBallNumText(n, this);
+		GameMain.GetInstance().RefreshBallNumText(GameMain.GetInstance().BallHasNum, this);
 		wallGroup.GetComponent<WallGroup>().Init(pm2d);
 
 		CheckShowRankBtnRedDot();
