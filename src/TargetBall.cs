@@ -22,7 +22,7 @@ public class TargetBall : MonoBehaviour
 		int ballIndex = DataManager.GetBallIndex(DataManager.GetColorLevel(this.level));
 		this.icon.sprite = GameCtrl.GetInstance().ballColorS[ballIndex];
 		string text = Constant.LevelInfoToKMGPow(this.level, false);
-		string[] array = text.Split(new char[]
+		string[] lines = text.Split(new char[]
 		{
 			'\n'
 		});
@@ -48,34 +48,34 @@ public class TargetBall : MonoBehaviour
 							{
 								float fontSize = this.numText.fontSize;
 								Vector4 margin = this.numText.margin;
-								string param = "";
-								string param2 = "";
+								string front = "";
+								string back = "";
 								// Layout depends on the first line's length: up to 2 characters
 								// gets a large value line and no top margin, 3 characters keeps
 								// the ratio but adds a 15 top margin, and 4 or more shrinks to
 								// 120%/80% with tighter spacing.
-								if (array.Length >= 2 && array[0].Length <= 2)
+								if (lines.Length >= 2 && lines[0].Length <= 2)
 								{
-									param = "140%";
-									param2 = "60%";
+									front = "140%";
+									back = "60%";
 									this.numText.lineSpacingAdjustment = -30f;
 									this.numText.lineSpacing = 0f;
 									margin.y = 0f;
 									this.numText.margin = margin;
 								}
-								else if (array.Length >= 2 && array[0].Length == 3)
+								else if (lines.Length >= 2 && lines[0].Length == 3)
 								{
-									param = "140%";
-									param2 = "60%";
+									front = "140%";
+									back = "60%";
 									this.numText.lineSpacingAdjustment = -30f;
 									this.numText.lineSpacing = 0f;
 									margin.y = 15f;
 									this.numText.margin = margin;
 								}
-								else if (array.Length >= 2 && array[0].Length >= 4)
+								else if (lines.Length >= 2 && lines[0].Length >= 4)
 								{
-									param = "120%";
-									param2 = "80%";
+									front = "120%";
+									back = "80%";
 									this.numText.lineSpacingAdjustment = -30f;
 									this.numText.lineSpacing = -28f;
 									margin.y = 15f;
@@ -83,8 +83,8 @@ public class TargetBall : MonoBehaviour
 								}
 								else
 								{
-									param = "140%";
-									param2 = "60%";
+									front = "140%";
+									back = "60%";
 									this.numText.lineSpacingAdjustment = 0f;
 									this.numText.lineSpacing = 0f;
 									margin.y = 0f;
@@ -92,18 +92,18 @@ public class TargetBall : MonoBehaviour
 								}
 								// A single-line number keeps the plain text set earlier; only the
 								// spacing from the else branch applies.
-								if (array.Length >= 2)
+								if (lines.Length >= 2)
 								{
 									this.numText.text = string.Concat(new string[]
 									{
 										"<size=",
-										param,
+										front,
 										">",
-										array[0],
+										lines[0],
 										"</size>\n<size=",
-										param2,
+										back,
 										">",
-										array[1],
+										lines[1],
 										"</size>"
 									});
 								}
