@@ -22,10 +22,7 @@ public class TargetBall : MonoBehaviour
 		int ballIndex = DataManager.GetBallIndex(DataManager.GetColorLevel(this.level));
 		this.icon.sprite = GameCtrl.GetInstance().ballColorS[ballIndex];
 		string text = Constant.LevelInfoToKMGPow(this.level, false);
-		string[] lines = text.Split(new char[]
-		{
-			'\n'
-		});
+		string[] lines = text.Split('\n');
 		// The size always uses the radius for 4, not this level, so every target ball is drawn the
 		// same size.
 		float ballRadius = Ball.GetBallRadius(4);
@@ -94,18 +91,7 @@ public class TargetBall : MonoBehaviour
 								// spacing from the else branch applies.
 								if (lines.Length >= 2)
 								{
-									this.numText.text = string.Concat(new string[]
-									{
-										"<size=",
-										front,
-										">",
-										lines[0],
-										"</size>\n<size=",
-										back,
-										">",
-										lines[1],
-										"</size>"
-									});
+									this.numText.text = "<size=" + front + ">" + lines[0] + "</size>\n<size=" + back + ">" + lines[1] + "</size>";
 								}
 								this.numText.gameObject.SetActive(true);
 							}
