@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Messaging-login screen. Login is sent only after the terms toggle is on; otherwise the reminder
+/// WeChat login screen. Login is sent only after the terms toggle is on; otherwise the reminder
 /// bubble shakes.
 /// </summary>
 public class WXLoadingUI : MonoBehaviour
