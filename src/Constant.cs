@@ -185,30 +185,30 @@ public static class Constant
         }
        
         //小于M   个，千，万，十万，百万
-        int a0 = level / 10 - 1 + 1;
-        float a1 = level % 10;
+        int unitIndex = level / 10 - 1 + 1;
+        float exponent = level % 10;
         // Remainders 1 and 0 borrow one block so num stays within 4..2048. Level 20 gives 1024 a1,
         // level 21 gives 2048 a1, and level 22 gives 4 a2 (4 × 1024² = 2^22).
-        if (a1 == 1)
+        if (exponent == 1)
         {
-            a1 = 11;
-            a0--;
+            exponent = 11;
+            unitIndex--;
         }
-        if (a1 == 0)
+        if (exponent == 0)
         {
-            a1 = 10;
-            a0--;
+            exponent = 10;
+            unitIndex--;
         }
-        float num = Mathf.Pow(2, a1);
+        float num = Mathf.Pow(2, exponent);
         string buStr;
         // Unity rich-text tags; the receiving Text needs rich text enabled or the tags show as
         // characters. The plain branch for levels below 12 ignores isMoveBall.
         if (isMoveBall)
         {
-            buStr = "\n<size=60>a" + a0 + "</size>";
+            buStr = "\n<size=60>a" + unitIndex + "</size>";
             return "<size=120><b>" + num + "</b></size>" + buStr;
         }
-        buStr = "\na" + a0;
+        buStr = "\na" + unitIndex;
         return num + buStr;
     }
 
