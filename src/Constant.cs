@@ -132,7 +132,7 @@ public static class Constant
     public const int SUCCESS_ADD_BALL_COUNT = 2;//成功爆炸销毁时添加固定数目的球
 	public const int BALL_NUM = 20;//默认底部为固定20颗球
     public const int START_LOOP_STAGE = 7;//默认出现的起始循环关卡数
-    public const int MAGIC_7 = 7;//达到此关卡后不再显示目标球提示
+    public const int HIDE_TARGET_TIP_STAGE = 7;//达到此关卡后不再显示目标球提示
     public const string STAGE_SHOW_TXT = StrConfig.STAGE_NUM_TEXT_STR;
     public const string TOP_STAGE_SHOW_TXT = StrConfig.TOP_STAGE_NUM_TEXT_STR;
     public const int HEART_INDEX_DEFAULT = -1;//心心逮捕侠的球的默认索引值

@@ -84,9 +84,9 @@ public class Desktop : MonoBehaviour
 		CheckShowRankBtnRedDot();
 		rankingListBtn.gameObject.SetActive(GameMain.GetInstance().IsShowRankBtn);
 
-		// Once stage MAGIC_7 is reached, the hide flag is saved and stays set for later stages
-		// too.
-		if (stage >= Constant.MAGIC_7)
+		// Once stage HIDE_TARGET_TIP_STAGE is reached, the hide flag is saved and stays set for later
+		// stages too.
+		if (stage >= Constant.HIDE_TARGET_TIP_STAGE)
 		{
 			IsHideTargetBallTextImageObj = true;
 		}
