@@ -839,11 +839,11 @@ public static class Constant
             // Stopping first resets rotation, so repeated calls don't stack. The swing goes to -5,
             // +5, -5 and 0 degrees over 0.1 + 0.2 + 0.2 + 0.1 = 0.6 s.
             StopSwayAnimation(obj);
-            obj.gameObject.LeanRotateZ(-5f, 0.1f).setOnComplete(() =>
+            obj.gameObject.LeanRotateZ(-shakingAge, 0.1f).setOnComplete(() =>
             {
-                obj.gameObject.LeanRotateZ(5f, shakingV).setOnComplete(() =>
+                obj.gameObject.LeanRotateZ(shakingAge, shakingV).setOnComplete(() =>
                 {
-                    obj.gameObject.LeanRotateZ(-5f, shakingV).setOnComplete(() =>
+                    obj.gameObject.LeanRotateZ(-shakingAge, shakingV).setOnComplete(() =>
                     {
                         obj.gameObject.LeanRotateZ(0f, 0.1f);
                     });
