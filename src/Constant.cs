@@ -975,11 +975,10 @@ public static class Constant
     /// </summary>
     public static string UserMd5(string str)
     {
-        string cl = str;
         StringBuilder pwd = new StringBuilder();
         MD5 md5 = MD5.Create();//实例化一个md5对像
                                // 加密后是一个字节类型的数组，这里要注意编码UTF8/Unicode等的选择　
-        byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+        byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(str));
         // 通过使用循环，将字节类型的数组转换为字符串，此字符串是常规字符格式化所得
         for (int i = 0; i < s.Length; i++)
         {

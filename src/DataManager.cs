@@ -238,8 +238,7 @@ public class DataManager {
         {
             return null;
         }
-        JSONObject clientJson = new JSONObject(clientMapData);
-        return clientJson;
+        return new JSONObject(clientMapData);
     }
 
     /// <summary>

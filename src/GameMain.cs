@@ -1832,13 +1832,11 @@ public class GameMain : MonoBehaviour
             }
             
 
-            int tempLevel = level;
-
             ReadyBall = Instantiate(ballPrf, desktop.readyBallP.transform);
 			ReadyBall.ChengeState(Ball.BallState.READY);
 			ReadyBall.transform.localScale = Vector3.zero;
 
-			ReadyBall.Init(tempLevel);
+			ReadyBall.Init(level);
 			ReadyBall.rigidBody.bodyType = RigidbodyType2D.Static;
 			ReadyBall.transform.position = desktop.launcher.transform.position;
 
