@@ -43,7 +43,7 @@ public class GameMain : MonoBehaviour
 	private Ball readyBall;// 准备发射的球
 	[HideInInspector]
 	public Ball fireBall;// 最后一次发射的球
-	private int ballHasNum = 20;// 拥有球数
+	private int ballHasNum = Constant.BALL_NUM;// 拥有球数
 	
 	private int fireBallNum = 0;// 发射球数
 	public int mergeNum = 1;
@@ -93,7 +93,7 @@ public class GameMain : MonoBehaviour
 	private float mergeMoveTime = 0.05f;
 	private float readyTime = 0.5f;
 	
-	private float screenWidth = 1080;
+	private float screenWidth = Constant.SCREEN_WIDTH;
 	[HideInInspector]
 	public bool isApprove = false;
 	[HideInInspector]
@@ -122,7 +122,7 @@ public class GameMain : MonoBehaviour
 	public int continueMergeNum = 0;//单词连续击中数
 	private List<Ball> orderMergeBallList = new List<Ball>();
 
-	private int lastBallHasNum = 20;
+	private int lastBallHasNum = Constant.BALL_NUM;
 	private string lastStartGameTime = "";
 	[HideInInspector]
 	public bool isSendHeart = false;
@@ -783,7 +783,7 @@ public class GameMain : MonoBehaviour
 	public void LoadMap(JSONObject mapjo = null)
 	{
 		JSONObject ballsJO = mapjo;
-		BallHasNum = 20 - ballsJO.Count;
+		BallHasNum = Constant.BALL_NUM - ballsJO.Count;
 		int addBallNum = ballsJO.Count - GameMain.GetInstance().desktop.ballGroup.childCount;
 		if (addBallNum > 0)
 		{
@@ -1287,7 +1287,7 @@ public class GameMain : MonoBehaviour
 				tempB.shadow = sd;
 				tempB.transform.localPosition = desktop.ballGroup.GetChild(i).localPosition;
 
-                if (tempB.level < ballMinLevel && tempB.level != -1 && tempB.level != -2)
+                if (tempB.level < ballMinLevel && tempB.level != Constant.BOMBBALL_LEVEL && tempB.level != Constant.RAINBOWBALL_LEVEL)
                 {
                     tempB.Init(ballMinLevel);
                 }
@@ -1314,7 +1314,7 @@ public class GameMain : MonoBehaviour
 			Destroy(tempObj);
 			if (isClear)
 			{
-				BallHasNum = 20;
+				BallHasNum = Constant.BALL_NUM;
 			}
             CreateReadyBall(GetBallLevel(m_stage));
 			if (GAME_STATE == GameState.MOVE_MAP)
@@ -1762,7 +1762,7 @@ public class GameMain : MonoBehaviour
     public void ReadyBombBall()
     {
         Debug.Log("-----------------------ReadyBombBall  ");
-        CreateReadyBall(-1,true);
+        CreateReadyBall(Constant.BOMBBALL_LEVEL,true);
     }
 
     /// <summary>
@@ -1771,7 +1771,7 @@ public class GameMain : MonoBehaviour
     public void ReadyRainbowBall()
     {
         Debug.Log("-----------------------ReadyRainbowBall  ");
-        CreateReadyBall(-2,true);
+        CreateReadyBall(Constant.RAINBOWBALL_LEVEL,true);
     }
 
     void TestRot()
@@ -1823,7 +1823,7 @@ public class GameMain : MonoBehaviour
 		{
 			if (ReadyBall != null)
 			{
-                if (ReadyBall.level == -1 || ReadyBall.level == -2)
+                if (ReadyBall.level == Constant.BOMBBALL_LEVEL || ReadyBall.level == Constant.RAINBOWBALL_LEVEL)
                 {
                     isCreatingReadyBall = false;
                     return;
@@ -2045,9 +2045,9 @@ public class GameMain : MonoBehaviour
     /// </summary>
     public void CheckBallHasNum()
 	{
-		if (BallHasNum != 20 - desktop.ballGroup.childCount && 20 - desktop.ballGroup.childCount > 0)
+		if (BallHasNum != Constant.BALL_NUM - desktop.ballGroup.childCount && Constant.BALL_NUM - desktop.ballGroup.childCount > 0)
 		{
-			AddBallHasNum(20 - desktop.ballGroup.childCount - BallHasNum);
+			AddBallHasNum(Constant.BALL_NUM - desktop.ballGroup.childCount - BallHasNum);
 		}
     }
     // 所有球停止运动
@@ -2162,7 +2162,7 @@ public class GameMain : MonoBehaviour
 					SettlementCoinAndGold(continueMergeNum, ball1P);
 					break;
 				case Constant.GameRunMode.time:
-					TimeModeGame.GetInstance().SettlementTimeModeScore(continueMergeNum, ball1.level == -2 || ball2.level == -2);
+					TimeModeGame.GetInstance().SettlementTimeModeScore(continueMergeNum, ball1.level == Constant.RAINBOWBALL_LEVEL || ball2.level == Constant.RAINBOWBALL_LEVEL);
 					break;
 			}
 
