@@ -784,7 +784,7 @@ public class GameCtrl : MonoBehaviour
         rankingListUI.GetComponent<RankingListUI>().Init();
         // The panel starts 1080 units to the right and slides to 0. This value matches the offset
         // CloseRankingListUI slides it back to.
-        rankingListUI.GetComponent<RankingListUI>().uIPanel.transform.localPosition = new Vector3(1080, 0, 0);
+        rankingListUI.GetComponent<RankingListUI>().uIPanel.transform.localPosition = new Vector3(Constant.SCREEN_WIDTH, 0, 0);
         rankingListUI.gameObject.SetActive(true);
         GameMain.GetInstance().PauseAllBallMove();
         RankingListUI.RankUIMoveX(rankingListUI.GetComponent<RankingListUI>().uIPanel, 0, RankingListUI.uiMoveAnimaTime, () => {
@@ -805,7 +805,7 @@ public class GameCtrl : MonoBehaviour
 
         // Deactivation and resuming ball movement wait for the slide-out to finish, so the balls
         // stay paused during the animation.
-        RankingListUI.RankUIMoveX(rankingListUI.GetComponent<RankingListUI>().uIPanel, 1080, RankingListUI.uiMoveAnimaTime, () => {
+        RankingListUI.RankUIMoveX(rankingListUI.GetComponent<RankingListUI>().uIPanel, Constant.SCREEN_WIDTH, RankingListUI.uiMoveAnimaTime, () => {
             rankingListUI.transform.localPosition = Vector3.zero;
             rankingListUI.gameObject.SetActive(false);
             GameMain.GetInstance().PlayAllBallMove();
