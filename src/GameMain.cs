@@ -1789,10 +1789,10 @@ public class GameMain : MonoBehaviour
 				Ball tempB = desktop.ballGroup.GetChild(i).GetComponent<Ball>();
 				if (tempB.level == ReadyBall.level && tempB.GetBallState() != Ball.BallState.READY)
 				{
-					float aa = (tempB.transform.position - desktop.launcher.transform.position).magnitude;
-					if ((minDis > 0 && aa < minDis) || minDis == 0)
+					float dis = (tempB.transform.position - desktop.launcher.transform.position).magnitude;
+					if ((minDis > 0 && dis < minDis) || minDis == 0)
 					{
-						minDis = aa;
+						minDis = dis;
 						jP = tempB.transform.position;
 					}
 				}
@@ -2506,10 +2506,10 @@ public class GameMain : MonoBehaviour
         {
             if (ballLevelList.Count > 0)
             {
-                int tempStage = ballLevelList[0];
+                int level = ballLevelList[0];
                 ballLevelList.RemoveAt(0);
 
-                return tempStage;
+                return level;
             }
         }
 
@@ -2546,15 +2546,15 @@ public class GameMain : MonoBehaviour
 		int totalW = 0;
 		for (int i = 0; i < count; i++)
 		{
-            int createLevel = DataManager.GetCreateballLevelWerght(m_stage, i);
-            totalW += createLevel;
+            int weight = DataManager.GetCreateballLevelWerght(m_stage, i);
+            totalW += weight;
         }
 		int r = UnityEngine.Random.Range(0, totalW);
 		int wSum = 0;
 		for (int i = 0; i < count; i++)
 		{
-            int createLevel = DataManager.GetCreateballLevelWerght(m_stage, i);
-            wSum += createLevel;
+            int weight = DataManager.GetCreateballLevelWerght(m_stage, i);
+            wSum += weight;
             if (r < wSum)
             {
 
