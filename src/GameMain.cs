@@ -1934,8 +1934,8 @@ public class GameMain : MonoBehaviour
         SentManager.GetInstance().StopSendHeart();
         isSendHeart = true;
 
-        bool isSettlement;
-        JSONObject jsonD = DataManager.GetHeartData(out isSettlement, false);
+        bool hasMove;
+        JSONObject jsonD = DataManager.GetHeartData(out hasMove, false);
         RequestUtils.Request("game/stage/base/success", jsonD, delegate (JSONObject res) {
             Debug.Log("---------------------------STAGE_SUCCESS res "+ res.ToString());
             Success(b, res);
@@ -1977,8 +1977,8 @@ public class GameMain : MonoBehaviour
                 SentManager.GetInstance().StopSendHeart();
                 isSendHeart = true;
                 
-                bool isSettlement;
-                JSONObject jsonD = DataManager.GetHeartData(out isSettlement, false);
+                bool hasMove;
+                JSONObject jsonD = DataManager.GetHeartData(out hasMove, false);
                 RequestUtils.Request("game/stage/base/fail", jsonD, delegate (JSONObject res) {
                     Fail(res);
                 },

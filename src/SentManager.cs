@@ -130,8 +130,8 @@ public class SentManager : MonoBehaviour
     public static void GetHeartIndex(Action callback = null)
     {
         heartIndex = -1;
-        bool is_redeem;
-        JSONObject nData = DataManager.GetHeartData(out is_redeem,true);
+        bool hasMove;
+        JSONObject nData = DataManager.GetHeartData(out hasMove,true);
         // The hit list is cleared when the payload is built, so the hits in nData are not counted
         // again in the next heartbeat.
         GameMain.GetInstance().GameSettlementData.hits.Clear();
@@ -226,8 +226,8 @@ public class SentManager : MonoBehaviour
         // Set before the request and cleared in both reply paths. CheckHeartDurationSendHeart uses
         // it to avoid overlapping sends.
         GameMain.GetInstance().isSendHeart = true;
-        bool is_redeem;
-        JSONObject nData = DataManager.GetHeartData(out is_redeem);
+        bool hasMove;
+        JSONObject nData = DataManager.GetHeartData(out hasMove);
 
 
         nData.SetField("today_poolGold_max", GameMain.GetInstance().DayMaxPoolGold);
