@@ -485,16 +485,16 @@ public class GameCtrl : MonoBehaviour
     /// </summary>
     public GameObject OpenToastBannerUI(string msg)
     {
-        var lt = GameObject.Instantiate(toastBannerUIPrf, GameMain.GetInstance().uI2Canvas.transform);
-        Constant.FadeIn(lt,0.5f);
-        lt.GetComponentInChildren<Text>().text = msg;
+        var banner = GameObject.Instantiate(toastBannerUIPrf, GameMain.GetInstance().uI2Canvas.transform);
+        Constant.FadeIn(banner,0.5f);
+        banner.GetComponentInChildren<Text>().text = msg;
         LeanTween.delayedCall(1f, ()=> {
-            Constant.FadeOut(lt,0.5f,()=> {
-                if(lt != null)
-                    Destroy(lt);
+            Constant.FadeOut(banner,0.5f,()=> {
+                if(banner != null)
+                    Destroy(banner);
             });
         });
-        return lt;
+        return banner;
     }
     public void CloseToastUI(GameObject obj)
     {
