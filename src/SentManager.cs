@@ -671,10 +671,10 @@ public class SentManager : MonoBehaviour
 
     IEnumerator SendPost(string url, JSONObject data, Action<JSONObject> cbSuccess, Action<string> cbFail)
     {
-        var temp = data == null ? new JSONObject() : new JSONObject(data.ToString());
-        Debug.Log("SendPost, url: " + url + ", data: " + temp);
+        var body = data == null ? new JSONObject() : new JSONObject(data.ToString());
+        Debug.Log("SendPost, url: " + url + ", data: " + body);
         UnityWebRequest unityWeb = new UnityWebRequest(url, "POST");
-        unityWeb.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(temp.ToString()));
+        unityWeb.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body.ToString()));
         unityWeb.downloadHandler = new DownloadHandlerBuffer();
         unityWeb.SetRequestHeader("Content-Type", "application/json;charset=utf-8");
         yield return unityWeb.SendWebRequest();
