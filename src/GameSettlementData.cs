@@ -58,14 +58,14 @@ public class GameSettlementData
     /// Each value lands in both lists, while AddTotalHits fills only totalHits. So when filled this
     /// way, totalHits holds at least as many entries as hits.
     /// </summary>
-    public void AddHits(int kay)
+    public void AddHits(int hit)
     {
-        AddTotalHits(kay);
-        hits.Add(kay);
+        AddTotalHits(hit);
+        hits.Add(hit);
     }
-    public void AddTotalHits(int kay)
+    public void AddTotalHits(int hit)
     {
-        totalHits.Add(kay);
+        totalHits.Add(hit);
     }
     public int TotalContinueMergeNum
     {
