@@ -112,7 +112,7 @@ public class GameMain : MonoBehaviour
 	private float desktopMoveTime = 1;
 	private GameSettlementData gameSettlementData = new GameSettlementData();
 
-	private AssetBundleMagic.Progress p;
+	private AssetBundleMagic.Progress bundleProgress;
 
 	private float ballForce = 600;
 	private float ballLD = 1.2f;
@@ -1369,7 +1369,7 @@ public class GameMain : MonoBehaviour
 		AssetBundleMagic.UnloadBundle("data", true);
 		AssetBundleMagic.DownloadUpdatedBundle("data", delegate (AssetBundleMagic.Progress d)
 		{
-            p = d;
+            bundleProgress = d;
 		}, delegate (AssetBundle ab)
 		{
             Debug.Log("------------ LoadBundles ab  ");
@@ -2317,9 +2317,9 @@ public class GameMain : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		if (GameCtrl.GetInstance().loadingUI.activeSelf && p != null)
+		if (GameCtrl.GetInstance().loadingUI.activeSelf && bundleProgress != null)
 		{
-			GameCtrl.GetInstance().SetLoadingProgress(p.GetProgress());
+			GameCtrl.GetInstance().SetLoadingProgress(bundleProgress.GetProgress());
 		}
 
 		// 双点触控时禁止操作
