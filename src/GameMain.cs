@@ -1961,16 +1961,16 @@ public class GameMain : MonoBehaviour
         if (!SentManager.CheckHasHeartIndex())
         {
             SentManager.GetHeartIndex(() => {
-                CheckFail2();
+                SendFail();
             });
         }
         else
         {
-            CheckFail2();
+            SendFail();
         }
         return true;
     }
-    void CheckFail2()
+    void SendFail()
     {
             if (BallHasNum <= 0)
             {
@@ -1987,7 +1987,7 @@ public class GameMain : MonoBehaviour
                     GameCtrl.GetInstance().OpenToastUI("数据更新，准备重试", "");
                     LeanTween.delayedCall(5, () =>
                     {
-                        CheckFail2();
+                        SendFail();
                     });
                 });
             }
