@@ -132,7 +132,7 @@ public static class Constant
     public const int SUCCESS_ADD_BALL_COUNT = 2;//成功爆炸销毁时添加固定数目的球
 	public const int BALL_NUM = 20;//默认底部为固定20颗球
     public const int START_LOOP_STAGE = 7;//默认出现的起始循环关卡数
-    public const int MAGIC_7 = 7;//达到此关卡后不再显示目标球提示
+    public const int HIDE_TARGET_TIP_STAGE = 7;//达到此关卡后不再显示目标球提示
     public const string STAGE_SHOW_TXT = StrConfig.STAGE_NUM_TEXT_STR;
     public const string TOP_STAGE_SHOW_TXT = StrConfig.TOP_STAGE_NUM_TEXT_STR;
     public const int HEART_INDEX_DEFAULT = -1;//心心逮捕侠的球的默认索引值
@@ -185,30 +185,30 @@ public static class Constant
         }
        
         //小于M   个，千，万，十万，百万
-        int a0 = level / 10 - 1 + 1;
-        float a1 = level % 10;
+        int unitIndex = level / 10 - 1 + 1;
+        float exponent = level % 10;
         // Remainders 1 and 0 borrow one block so num stays within 4..2048. Level 20 gives 1024 a1,
         // level 21 gives 2048 a1, and level 22 gives 4 a2 (4 × 1024² = 2^22).
-        if (a1 == 1)
+        if (exponent == 1)
         {
-            a1 = 11;
-            a0--;
+            exponent = 11;
+            unitIndex--;
         }
-        if (a1 == 0)
+        if (exponent == 0)
         {
-            a1 = 10;
-            a0--;
+            exponent = 10;
+            unitIndex--;
         }
-        float num = Mathf.Pow(2, a1);
+        float num = Mathf.Pow(2, exponent);
         string buStr;
         // Unity rich-text tags; the receiving Text needs rich text enabled or the tags show as
         // characters. The plain branch for levels below 12 ignores isMoveBall.
         if (isMoveBall)
         {
-            buStr = "\n<size=60>a" + a0 + "</size>";
+            buStr = "\n<size=60>a" + unitIndex + "</size>";
             return "<size=120><b>" + num + "</b></size>" + buStr;
         }
-        buStr = "\na" + a0;
+        buStr = "\na" + unitIndex;
         return num + buStr;
     }
 
@@ -839,11 +839,11 @@ public static class Constant
             // Stopping first resets rotation, so repeated calls don't stack. The swing goes to -5,
             // +5, -5 and 0 degrees over 0.1 + 0.2 + 0.2 + 0.1 = 0.6 s.
             StopSwayAnimation(obj);
-            obj.gameObject.LeanRotateZ(-5f, 0.1f).setOnComplete(() =>
+            obj.gameObject.LeanRotateZ(-shakingAge, 0.1f).setOnComplete(() =>
             {
-                obj.gameObject.LeanRotateZ(5f, shakingV).setOnComplete(() =>
+                obj.gameObject.LeanRotateZ(shakingAge, shakingV).setOnComplete(() =>
                 {
-                    obj.gameObject.LeanRotateZ(-5f, shakingV).setOnComplete(() =>
+                    obj.gameObject.LeanRotateZ(-shakingAge, shakingV).setOnComplete(() =>
                     {
                         obj.gameObject.LeanRotateZ(0f, 0.1f);
                     });
@@ -975,11 +975,10 @@ public static class Constant
     /// </summary>
     public static string UserMd5(string str)
     {
-        string cl = str;
         StringBuilder pwd = new StringBuilder();
         MD5 md5 = MD5.Create();//实例化一个md5对像
                                // 加密后是一个字节类型的数组，这里要注意编码UTF8/Unicode等的选择　
-        byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+        byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(str));
         // 通过使用循环，将字节类型的数组转换为字符串，此字符串是常规字符格式化所得
         for (int i = 0; i < s.Length; i++)
         {

@@ -43,7 +43,7 @@ public class GameMain : MonoBehaviour
 	private Ball readyBall;// 准备发射的球
 	[HideInInspector]
 	public Ball fireBall;// 最后一次发射的球
-	private int ballHasNum = 20;// 拥有球数
+	private int ballHasNum = Constant.BALL_NUM;// 拥有球数
 	
 	private int fireBallNum = 0;// 发射球数
 	public int mergeNum = 1;
@@ -93,7 +93,7 @@ public class GameMain : MonoBehaviour
 	private float mergeMoveTime = 0.05f;
 	private float readyTime = 0.5f;
 	
-	private float screenWidth = 1080;
+	private float screenWidth = Constant.SCREEN_WIDTH;
 	[HideInInspector]
 	public bool isApprove = false;
 	[HideInInspector]
@@ -112,7 +112,7 @@ public class GameMain : MonoBehaviour
 	private float desktopMoveTime = 1;
 	private GameSettlementData gameSettlementData = new GameSettlementData();
 
-	private AssetBundleMagic.Progress p;
+	private AssetBundleMagic.Progress bundleProgress;
 
 	private float ballForce = 600;
 	private float ballLD = 1.2f;
@@ -122,7 +122,7 @@ public class GameMain : MonoBehaviour
 	public int continueMergeNum = 0;//单词连续击中数
 	private List<Ball> orderMergeBallList = new List<Ball>();
 
-	private int lastBallHasNum = 20;
+	private int lastBallHasNum = Constant.BALL_NUM;
 	private string lastStartGameTime = "";
 	[HideInInspector]
 	public bool isSendHeart = false;
@@ -783,7 +783,7 @@ public class GameMain : MonoBehaviour
 	public void LoadMap(JSONObject mapjo = null)
 	{
 		JSONObject ballsJO = mapjo;
-		BallHasNum = 20 - ballsJO.Count;
+		BallHasNum = Constant.BALL_NUM - ballsJO.Count;
 		int addBallNum = ballsJO.Count - GameMain.GetInstance().desktop.ballGroup.childCount;
 		if (addBallNum > 0)
 		{
@@ -1287,7 +1287,7 @@ public class GameMain : MonoBehaviour
 				tempB.shadow = sd;
 				tempB.transform.localPosition = desktop.ballGroup.GetChild(i).localPosition;
 
-                if (tempB.level < ballMinLevel && tempB.level != -1 && tempB.level != -2)
+                if (tempB.level < ballMinLevel && tempB.level != Constant.BOMBBALL_LEVEL && tempB.level != Constant.RAINBOWBALL_LEVEL)
                 {
                     tempB.Init(ballMinLevel);
                 }
@@ -1314,7 +1314,7 @@ public class GameMain : MonoBehaviour
 			Destroy(tempObj);
 			if (isClear)
 			{
-				BallHasNum = 20;
+				BallHasNum = Constant.BALL_NUM;
 			}
             CreateReadyBall(GetBallLevel(m_stage));
 			if (GAME_STATE == GameState.MOVE_MAP)
@@ -1369,7 +1369,7 @@ public class GameMain : MonoBehaviour
 		AssetBundleMagic.UnloadBundle("data", true);
 		AssetBundleMagic.DownloadUpdatedBundle("data", delegate (AssetBundleMagic.Progress d)
 		{
-            p = d;
+            bundleProgress = d;
 		}, delegate (AssetBundle ab)
 		{
             Debug.Log("------------ LoadBundles ab  ");
@@ -1762,7 +1762,7 @@ public class GameMain : MonoBehaviour
     public void ReadyBombBall()
     {
         Debug.Log("-----------------------ReadyBombBall  ");
-        CreateReadyBall(-1,true);
+        CreateReadyBall(Constant.BOMBBALL_LEVEL,true);
     }
 
     /// <summary>
@@ -1771,7 +1771,7 @@ public class GameMain : MonoBehaviour
     public void ReadyRainbowBall()
     {
         Debug.Log("-----------------------ReadyRainbowBall  ");
-        CreateReadyBall(-2,true);
+        CreateReadyBall(Constant.RAINBOWBALL_LEVEL,true);
     }
 
     void TestRot()
@@ -1789,10 +1789,10 @@ public class GameMain : MonoBehaviour
 				Ball tempB = desktop.ballGroup.GetChild(i).GetComponent<Ball>();
 				if (tempB.level == ReadyBall.level && tempB.GetBallState() != Ball.BallState.READY)
 				{
-					float aa = (tempB.transform.position - desktop.launcher.transform.position).magnitude;
-					if ((minDis > 0 && aa < minDis) || minDis == 0)
+					float dis = (tempB.transform.position - desktop.launcher.transform.position).magnitude;
+					if ((minDis > 0 && dis < minDis) || minDis == 0)
 					{
-						minDis = aa;
+						minDis = dis;
 						jP = tempB.transform.position;
 					}
 				}
@@ -1823,7 +1823,7 @@ public class GameMain : MonoBehaviour
 		{
 			if (ReadyBall != null)
 			{
-                if (ReadyBall.level == -1 || ReadyBall.level == -2)
+                if (ReadyBall.level == Constant.BOMBBALL_LEVEL || ReadyBall.level == Constant.RAINBOWBALL_LEVEL)
                 {
                     isCreatingReadyBall = false;
                     return;
@@ -1832,13 +1832,11 @@ public class GameMain : MonoBehaviour
             }
             
 
-            int tempLevel = level;
-
             ReadyBall = Instantiate(ballPrf, desktop.readyBallP.transform);
 			ReadyBall.ChengeState(Ball.BallState.READY);
 			ReadyBall.transform.localScale = Vector3.zero;
 
-			ReadyBall.Init(tempLevel);
+			ReadyBall.Init(level);
 			ReadyBall.rigidBody.bodyType = RigidbodyType2D.Static;
 			ReadyBall.transform.position = desktop.launcher.transform.position;
 
@@ -1936,8 +1934,8 @@ public class GameMain : MonoBehaviour
         SentManager.GetInstance().StopSendHeart();
         isSendHeart = true;
 
-        bool isSettlement;
-        JSONObject jsonD = DataManager.GetHeartData(out isSettlement, false);
+        bool hasMove;
+        JSONObject jsonD = DataManager.GetHeartData(out hasMove, false);
         RequestUtils.Request("game/stage/base/success", jsonD, delegate (JSONObject res) {
             Debug.Log("---------------------------STAGE_SUCCESS res "+ res.ToString());
             Success(b, res);
@@ -1963,24 +1961,24 @@ public class GameMain : MonoBehaviour
         if (!SentManager.CheckHasHeartIndex())
         {
             SentManager.GetHeartIndex(() => {
-                CheckFail2();
+                SendFail();
             });
         }
         else
         {
-            CheckFail2();
+            SendFail();
         }
         return true;
     }
-    void CheckFail2()
+    void SendFail()
     {
             if (BallHasNum <= 0)
             {
                 SentManager.GetInstance().StopSendHeart();
                 isSendHeart = true;
                 
-                bool isSettlement;
-                JSONObject jsonD = DataManager.GetHeartData(out isSettlement, false);
+                bool hasMove;
+                JSONObject jsonD = DataManager.GetHeartData(out hasMove, false);
                 RequestUtils.Request("game/stage/base/fail", jsonD, delegate (JSONObject res) {
                     Fail(res);
                 },
@@ -1989,7 +1987,7 @@ public class GameMain : MonoBehaviour
                     GameCtrl.GetInstance().OpenToastUI("数据更新，准备重试", "");
                     LeanTween.delayedCall(5, () =>
                     {
-                        CheckFail2();
+                        SendFail();
                     });
                 });
             }
@@ -2047,9 +2045,9 @@ public class GameMain : MonoBehaviour
     /// </summary>
     public void CheckBallHasNum()
 	{
-		if (BallHasNum != 20 - desktop.ballGroup.childCount && 20 - desktop.ballGroup.childCount > 0)
+		if (BallHasNum != Constant.BALL_NUM - desktop.ballGroup.childCount && Constant.BALL_NUM - desktop.ballGroup.childCount > 0)
 		{
-			AddBallHasNum(20 - desktop.ballGroup.childCount - BallHasNum);
+			AddBallHasNum(Constant.BALL_NUM - desktop.ballGroup.childCount - BallHasNum);
 		}
     }
     // 所有球停止运动
@@ -2164,7 +2162,7 @@ public class GameMain : MonoBehaviour
 					SettlementCoinAndGold(continueMergeNum, ball1P);
 					break;
 				case Constant.GameRunMode.time:
-					TimeModeGame.GetInstance().SettlementTimeModeScore(continueMergeNum, ball1.level == -2 || ball2.level == -2);
+					TimeModeGame.GetInstance().SettlementTimeModeScore(continueMergeNum, ball1.level == Constant.RAINBOWBALL_LEVEL || ball2.level == Constant.RAINBOWBALL_LEVEL);
 					break;
 			}
 
@@ -2319,9 +2317,9 @@ public class GameMain : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		if (GameCtrl.GetInstance().loadingUI.activeSelf && p != null)
+		if (GameCtrl.GetInstance().loadingUI.activeSelf && bundleProgress != null)
 		{
-			GameCtrl.GetInstance().SetLoadingProgress(p.GetProgress());
+			GameCtrl.GetInstance().SetLoadingProgress(bundleProgress.GetProgress());
 		}
 
 		// 双点触控时禁止操作
@@ -2508,10 +2506,10 @@ public class GameMain : MonoBehaviour
         {
             if (ballLevelList.Count > 0)
             {
-                int tempStage = ballLevelList[0];
+                int level = ballLevelList[0];
                 ballLevelList.RemoveAt(0);
 
-                return tempStage;
+                return level;
             }
         }
 
@@ -2548,15 +2546,15 @@ public class GameMain : MonoBehaviour
 		int totalW = 0;
 		for (int i = 0; i < count; i++)
 		{
-            int createLevel = DataManager.GetCreateballLevelWerght(m_stage, i);
-            totalW += createLevel;
+            int weight = DataManager.GetCreateballLevelWerght(m_stage, i);
+            totalW += weight;
         }
 		int r = UnityEngine.Random.Range(0, totalW);
 		int wSum = 0;
 		for (int i = 0; i < count; i++)
 		{
-            int createLevel = DataManager.GetCreateballLevelWerght(m_stage, i);
-            wSum += createLevel;
+            int weight = DataManager.GetCreateballLevelWerght(m_stage, i);
+            wSum += weight;
             if (r < wSum)
             {
 

@@ -130,8 +130,8 @@ public class SentManager : MonoBehaviour
     public static void GetHeartIndex(Action callback = null)
     {
         heartIndex = -1;
-        bool is_redeem;
-        JSONObject nData = DataManager.GetHeartData(out is_redeem,true);
+        bool hasMove;
+        JSONObject nData = DataManager.GetHeartData(out hasMove,true);
         // The hit list is cleared when the payload is built, so the hits in nData are not counted
         // again in the next heartbeat.
         GameMain.GetInstance().GameSettlementData.hits.Clear();
@@ -226,8 +226,8 @@ public class SentManager : MonoBehaviour
         // Set before the request and cleared in both reply paths. CheckHeartDurationSendHeart uses
         // it to avoid overlapping sends.
         GameMain.GetInstance().isSendHeart = true;
-        bool is_redeem;
-        JSONObject nData = DataManager.GetHeartData(out is_redeem);
+        bool hasMove;
+        JSONObject nData = DataManager.GetHeartData(out hasMove);
 
 
         nData.SetField("today_poolGold_max", GameMain.GetInstance().DayMaxPoolGold);
@@ -671,10 +671,10 @@ public class SentManager : MonoBehaviour
 
     IEnumerator SendPost(string url, JSONObject data, Action<JSONObject> cbSuccess, Action<string> cbFail)
     {
-        var temp = data == null ? new JSONObject() : new JSONObject(data.ToString());
-        Debug.Log("SendPost, url: " + url + ", data: " + temp);
+        var body = data == null ? new JSONObject() : new JSONObject(data.ToString());
+        Debug.Log("SendPost, url: " + url + ", data: " + body);
         UnityWebRequest unityWeb = new UnityWebRequest(url, "POST");
-        unityWeb.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(temp.ToString()));
+        unityWeb.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body.ToString()));
         unityWeb.downloadHandler = new DownloadHandlerBuffer();
         unityWeb.SetRequestHeader("Content-Type", "application/json;charset=utf-8");
         yield return unityWeb.SendWebRequest();
