@@ -146,13 +146,13 @@ public class HowToPlay2UI : MonoBehaviour
 
         // On the last page in Help mode, start replaces next; in Normal mode, next stays visible
         // but shows its end-state sprite.
-        startGameBtn.gameObject.SetActive(_page == 5  && UI_STATE == UIState.Help);
-        nextBtn.gameObject.SetActive(_page != 5 || UI_STATE != UIState.Help);
+        startGameBtn.gameObject.SetActive(_page == PAGE_MAX  && UI_STATE == UIState.Help);
+        nextBtn.gameObject.SetActive(_page != PAGE_MAX || UI_STATE != UIState.Help);
 
         lastBtn.GetComponent<Image>().sprite =  lastBtnSA[(_page == 1) ? 0 : 1];
         lastBtn.GetComponent<Image>().SetNativeSize();
 
-        nextBtn.GetComponent<Image>().sprite = nextBtnSA[(_page == 5) ? 0 : 1];
+        nextBtn.GetComponent<Image>().sprite = nextBtnSA[(_page == PAGE_MAX) ? 0 : 1];
         nextBtn.GetComponent<Image>().SetNativeSize();
     }
 
