@@ -33,9 +33,9 @@ public class HelpManager : MonoBehaviour {
         }
         set
         {
-            // Values past 7 collapse to HelpOver, so CheckNextStepNum called at HelpOver stays
+            // Values past HelpOver collapse to it, so CheckNextStepNum called at HelpOver stays
             // there instead of writing an undefined enum value.
-            if ((int)value > 7)
+            if (value > HelpState.HelpOver)
             {
                 value = HelpState.HelpOver;
             }
@@ -207,8 +207,8 @@ public class HelpManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The numeric values matter: they index helpInfoPanelArray and are compared against 7 in the
-    /// StepNum setter and in HowToPlay2UI.
+    /// The numeric values matter: they index helpInfoPanelArray and are compared against HelpOver
+    /// in the StepNum setter and in HowToPlay2UI.
     /// </summary>
     public enum HelpState
     {

@@ -83,9 +83,9 @@ public class HowToPlay2UI : MonoBehaviour
     {
         GameCtrl.GetInstance().CloseHowToPlay2UI();
 
-        // Below 7 means the tutorial is unfinished. Closing here marks it over and reloads. Once
+        // Before HelpOver the tutorial is unfinished. Closing here marks it over and reloads. Once
         // it is past that point, closing only hides the UI.
-        if ((int)HelpManager.StepNum < 7)
+        if (HelpManager.StepNum < HelpManager.HelpState.HelpOver)
         {
             GameCtrl.GetInstance().OpenLoadingUI();
             HelpManager.GetInstance().CheckHelp(HelpManager.HelpState.HelpOver);
