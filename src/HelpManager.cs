@@ -345,16 +345,16 @@ public class HelpManager : MonoBehaviour {
 
                     GameMain.GetInstance().CreateReadyBall(1, false, null);
 
-                    var tempHelpInfoPanel = OpenHelpInfoPanel(1);
+                    var helpInfoPanel = OpenHelpInfoPanel(1);
                     // The listener removes itself and all others on first click, so repeated
                     // clicks cannot queue several step advances.
-                    tempHelpInfoPanel.helpBtn.onClick.AddListener(() =>
+                    helpInfoPanel.helpBtn.onClick.AddListener(() =>
                     {
                         GameMain.GetInstance().OnClickDesktop();
-                        tempHelpInfoPanel.helpBtn.onClick.RemoveAllListeners();
+                        helpInfoPanel.helpBtn.onClick.RemoveAllListeners();
                         OpenShieldBg();
 
-                        tempHelpInfoPanel.gameObject.SetActive(false);
+                        helpInfoPanel.gameObject.SetActive(false);
 
                         CloseHand();
                         GameCtrl.GetInstance().guideMask.SetActive(false);
@@ -401,21 +401,21 @@ public class HelpManager : MonoBehaviour {
                     // exists by the time the launcher aim is set to its position.
                     GameMain.GetInstance().CreateReadyBall(2, false, () =>
                     {
-                        var tempHelpInfoPanel2 = OpenHelpInfoPanel(2);
+                        var helpInfoPanel = OpenHelpInfoPanel(2);
                         // Aims the launcher at the help button's position, then hides the aim
                         // line.
-                        GameMain.GetInstance().desktop.launcher.SetMouseP(tempHelpInfoPanel2.helpBtn.transform.position);
+                        GameMain.GetInstance().desktop.launcher.SetMouseP(helpInfoPanel.helpBtn.transform.position);
                         GameMain.GetInstance().desktop.launcher.HideLien();
 
-                        tempHelpInfoPanel2.helpBtn.onClick.AddListener(() =>
+                        helpInfoPanel.helpBtn.onClick.AddListener(() =>
                         {
                             GameMain.GetInstance().OnClickDesktop();
-                            tempHelpInfoPanel2.helpBtn.onClick.RemoveAllListeners();
+                            helpInfoPanel.helpBtn.onClick.RemoveAllListeners();
 
 
                             OpenShieldBg();
 
-                            tempHelpInfoPanel2.gameObject.SetActive(false);
+                            helpInfoPanel.gameObject.SetActive(false);
                             CloseHand();
                             GameCtrl.GetInstance().guideMask.SetActive(false);
                             LeanTween.delayedCall(5, () =>
@@ -454,21 +454,21 @@ public class HelpManager : MonoBehaviour {
                     GameMain.GetInstance().LoadMap(DataManager.GetHelpMapDataJo(2)["base_balls"]);
                     GameMain.GetInstance().CreateReadyBall(3,false, () =>
                     {
-                        var tempHelpInfoPanel3 = OpenHelpInfoPanel(3);
+                        var helpInfoPanel = OpenHelpInfoPanel(3);
                         
-                        Debug.Log("-----------tempHelpInfoPanel4-helpBtn "+ tempHelpInfoPanel3.helpBtn.transform.position);
-                        GameMain.GetInstance().desktop.launcher.SetMouseP(tempHelpInfoPanel3.helpBtn.transform.position);
+                        Debug.Log("-----------tempHelpInfoPanel4-helpBtn "+ helpInfoPanel.helpBtn.transform.position);
+                        GameMain.GetInstance().desktop.launcher.SetMouseP(helpInfoPanel.helpBtn.transform.position);
                         GameMain.GetInstance().desktop.launcher.HideLien();
 
-                        tempHelpInfoPanel3.helpBtn.onClick.AddListener(() =>
+                        helpInfoPanel.helpBtn.onClick.AddListener(() =>
                          {
                              GameMain.GetInstance().OnClickDesktop();
-                             tempHelpInfoPanel3.helpBtn.onClick.RemoveAllListeners();
+                             helpInfoPanel.helpBtn.onClick.RemoveAllListeners();
 
                              OpenShieldBg();
 
 
-                             tempHelpInfoPanel3.gameObject.SetActive(false);
+                             helpInfoPanel.gameObject.SetActive(false);
                              CloseHand();
                              GameCtrl.GetInstance().guideMask.SetActive(false);
                              LeanTween.delayedCall(5, () =>
@@ -509,18 +509,18 @@ public class HelpManager : MonoBehaviour {
 
                     GameMain.GetInstance().CreateReadyBall(3, false, () =>
                     {
-                        var tempHelpInfoPanel4 = OpenHelpInfoPanel(4);
-                        GameMain.GetInstance().desktop.launcher.SetMouseP(tempHelpInfoPanel4.helpBtn.transform.position);
+                        var helpInfoPanel = OpenHelpInfoPanel(4);
+                        GameMain.GetInstance().desktop.launcher.SetMouseP(helpInfoPanel.helpBtn.transform.position);
                         GameMain.GetInstance().desktop.launcher.HideLien();
 
-                        tempHelpInfoPanel4.helpBtn.onClick.AddListener(() =>
+                        helpInfoPanel.helpBtn.onClick.AddListener(() =>
                         {
                             GameMain.GetInstance().OnClickDesktop();
-                            tempHelpInfoPanel4.helpBtn.onClick.RemoveAllListeners();
+                            helpInfoPanel.helpBtn.onClick.RemoveAllListeners();
 
                             OpenShieldBg();
 
-                            tempHelpInfoPanel4.gameObject.SetActive(false);
+                            helpInfoPanel.gameObject.SetActive(false);
                             CloseHand();
                             GameCtrl.GetInstance().guideMask.SetActive(false);
 
@@ -564,19 +564,19 @@ public class HelpManager : MonoBehaviour {
                     // -1 is passed straight through to CreateReadyBall for this step.
                     GameMain.GetInstance().CreateReadyBall(-1, false, () =>
                     {
-                        var tempHelpInfoPanel5 = OpenHelpInfoPanel(5);
+                        var helpInfoPanel = OpenHelpInfoPanel(5);
 
-                        GameMain.GetInstance().desktop.launcher.SetMouseP(tempHelpInfoPanel5.helpBtn.transform.position);
+                        GameMain.GetInstance().desktop.launcher.SetMouseP(helpInfoPanel.helpBtn.transform.position);
                         GameMain.GetInstance().desktop.launcher.HideLien();
 
-                        tempHelpInfoPanel5.helpBtn.onClick.AddListener(() =>
+                        helpInfoPanel.helpBtn.onClick.AddListener(() =>
                         {
                             GameMain.GetInstance().OnClickDesktop();
-                            tempHelpInfoPanel5.helpBtn.onClick.RemoveAllListeners();
+                            helpInfoPanel.helpBtn.onClick.RemoveAllListeners();
 
                             OpenShieldBg();
 
-                            tempHelpInfoPanel5.gameObject.SetActive(false);
+                            helpInfoPanel.gameObject.SetActive(false);
 
                             CloseHand();
                             GameCtrl.GetInstance().guideMask.SetActive(false);
