@@ -101,17 +101,17 @@ public class PoolGoldUI : MonoBehaviour
 
     private void SendAddLimit()
     {
-        var gALView = new JSONObject();
+        var adParams = new JSONObject();
         // The scale request is only sent after the ad video completes; an interrupted video ends
         // in the error callback with no request.
-        SentManager.GetInstance().ADVideo(gALView, (adData) =>
+        SentManager.GetInstance().ADVideo(adParams, (adData) =>
         {
-            JSONObject aDView=new JSONObject();
+            JSONObject args=new JSONObject();
             // The ad result is merged into the request body so the server receives the ad data
             // along with the scale call.
-            aDView= SentManager.AddEcpmsData(aDView,adData);
+            args= SentManager.AddEcpmsData(args,adData);
 
-            RequestUtils.Request("game/poolgold/scale", aDView, (res) =>
+            RequestUtils.Request("game/poolgold/scale", args, (res) =>
             {
                 Debug.Log("--------------------res " + res);
 
