@@ -1037,15 +1037,15 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
 
     private void InitRankingListItemsUI(GameObject listObj, JSONObject rankListData, bool isSimple = false)
     {
-        SimpleRankingListItem[] src = new SimpleRankingListItem[0];
-        RankingListItem[] sri = new RankingListItem[0];
+        SimpleRankingListItem[] simpleItems = new SimpleRankingListItem[0];
+        RankingListItem[] rankingItems = new RankingListItem[0];
         if (isSimple)
         {
-            src = listObj.transform.GetComponentsInChildren<SimpleRankingListItem>();
+            simpleItems = listObj.transform.GetComponentsInChildren<SimpleRankingListItem>();
         }
         else
         {
-            sri = listObj.transform.GetComponentsInChildren<RankingListItem>();
+            rankingItems = listObj.transform.GetComponentsInChildren<RankingListItem>();
         }
         // j counts only the rows actually shown, while i walks all data entries, so the two
         // diverge once an ad-authorize entry is skipped.
@@ -1072,11 +1072,11 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
                 {
                     if (isSimple)
                     {
-                        src[j++].Init(jd, this);
+                        simpleItems[j++].Init(jd, this);
                     }
                     else
                     {
-                        sri[j++].Init(jd, dayStatus, this);
+                        rankingItems[j++].Init(jd, dayStatus, this);
                     }
                 }
             }
@@ -1084,11 +1084,11 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
             {
                 if (isSimple)
                 {
-                    src[j++].Init(jd, this);
+                    simpleItems[j++].Init(jd, this);
                 }
                 else
                 {
-                    sri[j++].Init(jd, dayStatus, this);
+                    rankingItems[j++].Init(jd, dayStatus, this);
                 }
             }
         }
