@@ -980,8 +980,7 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
     {
 
         JSONObject ranks = rankData["ranks"];
-        var c = userInfoBar.GetComponent<RankingListItem>();
-        c.Init(rankData["my_rank"], (DayStatus)rankData["DayStatus"].ToInt(), this);
+        userInfoBar.GetComponent<RankingListItem>().Init(rankData["my_rank"], (DayStatus)rankData["DayStatus"].ToInt(), this);
 
         CreateRankingListItemUI(timeGameBestPanel.listContent, ranks, rankingListItemPrf);
         InitRankingListItemsUI(timeGameBestPanel.listContent, ranks);
@@ -995,8 +994,7 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
     private void SetAdvanceListData(JSONObject rankData)
     {
         JSONObject ranks = rankData["ranks"];
-        var c = userInfoBar.GetComponent<RankingListItem>();
-        c.Init(rankData["my_rank"], (DayStatus)rankData["DayStatus"].ToInt(), this);
+        userInfoBar.GetComponent<RankingListItem>().Init(rankData["my_rank"], (DayStatus)rankData["DayStatus"].ToInt(), this);
 
         CreateRankingListItemUI(advanceListBestPanel.listContent, ranks, rankingListItemPrf);
         InitRankingListItemsUI(advanceListBestPanel.listContent, ranks);
@@ -1020,7 +1018,7 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
         {
             for (int i = 0; i < createNum; i++)
             {
-                GameObject go = Instantiate(prf, listObj.transform);
+                Instantiate(prf, listObj.transform);
             }
         }
         else
