@@ -8,8 +8,8 @@ public class RankingGoldRecordDataManager
 {
     private static RankingGoldRecordDataManager _instance;
 
-    JSONObject _rankingTodayData = null;
-    JSONObject _rankingAdvanceTodayData = null;
+    JSONObject _timeGameListData = null;
+    JSONObject _advanceListData = null;
 
     private RankingGoldRecordDataManager()
     {
@@ -40,7 +40,7 @@ public class RankingGoldRecordDataManager
 
                 for (int i = 0; i < data["items"].Count; i++)
                 {
-                    _rankingTodayData["items"].Add(data["items"][i]);
+                    _timeGameListData["items"].Add(data["items"][i]);
                 }
 
                 break;
@@ -49,7 +49,7 @@ public class RankingGoldRecordDataManager
 
                 for (int i = 0; i < data["items"].Count; i++)
                 {
-                    _rankingAdvanceTodayData["items"].Add(data["items"][i]);
+                    _advanceListData["items"].Add(data["items"][i]);
                 }
 
                 break;
@@ -64,10 +64,10 @@ public class RankingGoldRecordDataManager
         switch (menuStatus)
         {
             case RankingGoldRecordUI.MenuStatus.TIME_GAME_LIST:
-                return _rankingTodayData;
+                return _timeGameListData;
 
             case RankingGoldRecordUI.MenuStatus.ADVANCE_LIST:
-                return _rankingAdvanceTodayData;
+                return _advanceListData;
 
             default:
                 break;
@@ -78,8 +78,8 @@ public class RankingGoldRecordDataManager
 
     public void ClearAllData()
     {
-        _rankingTodayData = null;
-        _rankingAdvanceTodayData = null;
+        _timeGameListData = null;
+        _advanceListData = null;
     }
 
     private void ClearData(RankingGoldRecordUI.MenuStatus ms)
@@ -87,11 +87,11 @@ public class RankingGoldRecordDataManager
         switch (ms)
         {
             case RankingGoldRecordUI.MenuStatus.TIME_GAME_LIST:
-                _rankingTodayData = null;
+                _timeGameListData = null;
                 break;
 
             case RankingGoldRecordUI.MenuStatus.ADVANCE_LIST:
-                _rankingAdvanceTodayData = null;
+                _advanceListData = null;
                 break;
 
             default:
@@ -112,11 +112,11 @@ public class RankingGoldRecordDataManager
         switch (ms)
         {
             case RankingGoldRecordUI.MenuStatus.TIME_GAME_LIST:
-                _rankingTodayData = res;
+                _timeGameListData = res;
                 break;
 
             case RankingGoldRecordUI.MenuStatus.ADVANCE_LIST:
-                _rankingAdvanceTodayData = res;
+                _advanceListData = res;
                 break;
 
             default:
