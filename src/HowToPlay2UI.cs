@@ -83,9 +83,9 @@ public class HowToPlay2UI : MonoBehaviour
     {
         GameCtrl.GetInstance().CloseHowToPlay2UI();
 
-        // Below 7 means the tutorial is unfinished. Closing here marks it over and reloads. Once
+        // Before HelpOver the tutorial is unfinished. Closing here marks it over and reloads. Once
         // it is past that point, closing only hides the UI.
-        if ((int)HelpManager.StepNum < 7)
+        if (HelpManager.StepNum < HelpManager.HelpState.HelpOver)
         {
             GameCtrl.GetInstance().OpenLoadingUI();
             HelpManager.GetInstance().CheckHelp(HelpManager.HelpState.HelpOver);
@@ -146,13 +146,13 @@ public class HowToPlay2UI : MonoBehaviour
 
         // On the last page in Help mode, start replaces next; in Normal mode, next stays visible
         // but shows its end-state sprite.
-        startGameBtn.gameObject.SetActive(_page == 5  && UI_STATE == UIState.Help);
-        nextBtn.gameObject.SetActive(_page != 5 || UI_STATE != UIState.Help);
+        startGameBtn.gameObject.SetActive(_page == PAGE_MAX  && UI_STATE == UIState.Help);
+        nextBtn.gameObject.SetActive(_page != PAGE_MAX || UI_STATE != UIState.Help);
 
         lastBtn.GetComponent<Image>().sprite =  lastBtnSA[(_page == 1) ? 0 : 1];
         lastBtn.GetComponent<Image>().SetNativeSize();
 
-        nextBtn.GetComponent<Image>().sprite = nextBtnSA[(_page == 5) ? 0 : 1];
+        nextBtn.GetComponent<Image>().sprite = nextBtnSA[(_page == PAGE_MAX) ? 0 : 1];
         nextBtn.GetComponent<Image>().SetNativeSize();
     }
 

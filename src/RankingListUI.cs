@@ -980,8 +980,7 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
     {
 
         JSONObject ranks = rankData["ranks"];
-        var c = userInfoBar.GetComponent<RankingListItem>();
-        c.Init(rankData["my_rank"], (DayStatus)rankData["DayStatus"].ToInt(), this);
+        userInfoBar.GetComponent<RankingListItem>().Init(rankData["my_rank"], (DayStatus)rankData["DayStatus"].ToInt(), this);
 
         CreateRankingListItemUI(timeGameBestPanel.listContent, ranks, rankingListItemPrf);
         InitRankingListItemsUI(timeGameBestPanel.listContent, ranks);
@@ -995,8 +994,7 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
     private void SetAdvanceListData(JSONObject rankData)
     {
         JSONObject ranks = rankData["ranks"];
-        var c = userInfoBar.GetComponent<RankingListItem>();
-        c.Init(rankData["my_rank"], (DayStatus)rankData["DayStatus"].ToInt(), this);
+        userInfoBar.GetComponent<RankingListItem>().Init(rankData["my_rank"], (DayStatus)rankData["DayStatus"].ToInt(), this);
 
         CreateRankingListItemUI(advanceListBestPanel.listContent, ranks, rankingListItemPrf);
         InitRankingListItemsUI(advanceListBestPanel.listContent, ranks);
@@ -1020,7 +1018,7 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
         {
             for (int i = 0; i < createNum; i++)
             {
-                GameObject go = Instantiate(prf, listObj.transform);
+                Instantiate(prf, listObj.transform);
             }
         }
         else
@@ -1037,15 +1035,15 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
 
     private void InitRankingListItemsUI(GameObject listObj, JSONObject rankListData, bool isSimple = false)
     {
-        SimpleRankingListItem[] src = new SimpleRankingListItem[0];
-        RankingListItem[] sri = new RankingListItem[0];
+        SimpleRankingListItem[] simpleItems = new SimpleRankingListItem[0];
+        RankingListItem[] rankingItems = new RankingListItem[0];
         if (isSimple)
         {
-            src = listObj.transform.GetComponentsInChildren<SimpleRankingListItem>();
+            simpleItems = listObj.transform.GetComponentsInChildren<SimpleRankingListItem>();
         }
         else
         {
-            sri = listObj.transform.GetComponentsInChildren<RankingListItem>();
+            rankingItems = listObj.transform.GetComponentsInChildren<RankingListItem>();
         }
         // j counts only the rows actually shown, while i walks all data entries, so the two
         // diverge once an ad-authorize entry is skipped.
@@ -1072,11 +1070,11 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
                 {
                     if (isSimple)
                     {
-                        src[j++].Init(jd, this);
+                        simpleItems[j++].Init(jd, this);
                     }
                     else
                     {
-                        sri[j++].Init(jd, dayStatus, this);
+                        rankingItems[j++].Init(jd, dayStatus, this);
                     }
                 }
             }
@@ -1084,11 +1082,11 @@ public class RankingListUI : MonoBehaviour, IOnClickRankingListItemBtn
             {
                 if (isSimple)
                 {
-                    src[j++].Init(jd, this);
+                    simpleItems[j++].Init(jd, this);
                 }
                 else
                 {
-                    sri[j++].Init(jd, dayStatus, this);
+                    rankingItems[j++].Init(jd, dayStatus, this);
                 }
             }
         }
